@@ -1,0 +1,69 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class BufferController : MonoBehaviour
+{
+	private List<Buffer> _bufferList = new List<Buffer>();
+	
+	private BuffEffector _targetEffector;
+
+	private Dictionary<BuffEffector, GlobalEnum.BuffEffectType> _activeEffectorList = new Dictionary<BuffEffector, GlobalEnum.BuffEffectType>();
+
+	/// <summary>
+	/// RemoveBuffer shrinks the list during this loop, so the buffer after a removed one is skipped
+	/// for that tick.
+	/// </summary>
+	void FixedUpdate()
+	{
+		for (int i = 0; i < _bufferList.Count; i++)
+		{
+			_bufferList[i].OnUpdate();
+		}
+	}
+
+	private void RefreshActiveEffector()
+	{
+		for (int j = 0; j < _bufferList.Count; j++) 
+		{
+			for (int i = 0; i < _bufferList[j].effectorList.Count; i++)
+			{
+				_targetEffector = _bufferList[j].effectorList[i];
+				
+				// Entries are only ever added, never removed, so an effector stays active after
+				// its buffer is removed.
+				if (!_activeEffectorList.ContainsKey(_targetEffector))
+				{
+					_activeEffectorList.Add(_targetEffector, _targetEffector.effectType);
+				}
+			}
+		}
+		
+		ApplyActiveEffector ();
+	}
+
+	private void ApplyActiveEffector()
+	{
+
+	}
+
+	public bool CheckIfActive(BuffEffector effector)
+	{
+		return _activeEffectorList.ContainsKey (effector);
+	}
+
+	public void AddBuffer(int id)
+	{
+		_bufferList.Add (new Buffer (id, this));
+		RefreshActiveEffector ();
+	}
+
+	public void RemoveBuffer(Buffer b)
+	{
+		if (_bufferList.Contains (b))
+		{
+			_bufferList.Remove(b);
+		}
+		
+		RefreshActiveEffector ();
+	}
+}

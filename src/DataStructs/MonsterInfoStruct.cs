@@ -1,0 +1,11 @@
+using System;
+using UnityEngine;
+
+namespace DataStructs {
+    [Serializable]
+    public struct MonsterInfoStruct {
+        public GlobalEnum.MonsterAIType aiType;
+        public GlobalEnum.MonsterWaypointListType waypointListType;
+        public Transform[] waypointRefList;
+    }
+}
