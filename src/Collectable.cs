@@ -57,10 +57,10 @@ public class Collectable : MonoBehaviour {
         switch (itemType) {
             case GlobalEnum.CollectableItemType.Blast:
                 // extended range
-                transform.Find("Effect/TargetHitter").GetChild(0).GetComponent<SphereCollider>().radius = (_collectableItemTemplate.effectRange) * (1+CollectableController.Instance.GetCollectableMod((int)GlobalEnum.CollectableMod.blast));
+                transform.Find("Effect/TargetHitter").GetChild(0).GetComponent<SphereCollider>().radius = ((float)_collectableItemTemplate.effectRange) * (1+CollectableController.Instance.GetCollectableMod((int)GlobalEnum.EmblemEffectType.BlastAreaExtend));
 
                 // extended power
-                transform.Find("Effect/Effector").GetChild(0).GetComponent<Blast_Collectable>().SetDamage(_collectableItemTemplate.effectValue);
+                transform.Find("Effect/Effector").GetChild(0).GetComponent<Blast_Collectable>().SetDamage((float)_collectableItemTemplate.effectValue);
                 transform.Find("FX").gameObject.SetActive(false);
                 break;
             case GlobalEnum.CollectableItemType.Freeze:

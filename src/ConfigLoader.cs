@@ -592,14 +592,14 @@ public static class ConfigLoader
         {
             // Every stage must have sub-stage 1, since its stageType decides whether the whole
             // stage counts as endless.
-            if (kv.Value[1].stageType == (int)StageMode.ENDLESS)
+            if (kv.Value[1].stageType == (int)GlobalEnum.StageType.Endless)
             {
                 _endlessStages.Add(kv.Key);
             }
         }
     }
 
-    public static Stage GetStageConfig(int stage, int subStage)
+    public static Stage GetStageConfig(int stage, int subStage = 1)
     {
         return _stageConfig[stage][subStage];
     }

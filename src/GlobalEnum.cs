@@ -1,6 +1,6 @@
 using System;
 
-public class GlobalEnum {
+namespace GlobalEnum {
     // What direction we use in the game.
     public enum DirectionEnum {
         /// <summary>
@@ -18,6 +18,20 @@ public class GlobalEnum {
     [Serializable] public enum CritterType {
         Hero = 31,
         Monster = 30
+    }
+
+    // Layer of the walls that stop projectiles.
+    public enum TerrainLayer {
+        Wall = 29
+    }
+
+    // Layer of the heroes' contact collider.
+    public enum GameLayer {
+        HeroContactor = 31
+    }
+
+    // Kinds of buff effect.
+    public enum BuffEffectType {
     }
 
     // Monster AI Type
@@ -235,7 +249,8 @@ public class GlobalEnum {
         Gold,
         Diamond,
         Firework,
-        FallOnGround
+        FallOnGround,
+        NewHero
     }
 
     // What type of notice do we have.

@@ -353,7 +353,7 @@ public class HeroLeaderController : MonoBehaviour {
 
 												UpdateHeroCountOnUI();
 
-												GameSoundController.Instance.PlayCommonSfx((int)GlobalEnum.CommonSfxType.CommonSfxType_PickUp, 1f);
+												GameSoundController.Instance.PlayCommonSfx((int)GlobalEnum.GameCommonSfx.Collect, 1f);
 								}
 
 				/// <summary>
@@ -453,7 +453,7 @@ public class HeroLeaderController : MonoBehaviour {
 																_toDieList[i].GetComponent<HeroController>().OnDie(true);
 												}
 
-												GameSoundController.Instance.PlayCommonSfx((int)GlobalEnum.CommonSfxType.CommonSfxType_HeroDie, 2f);
+												GameSoundController.Instance.PlayCommonSfx((int)GlobalEnum.GameCommonSfx.Death, 2f);
 								}
 
 				/// <summary>
@@ -478,7 +478,7 @@ public class HeroLeaderController : MonoBehaviour {
 												GameController.Instance.SetGaming(false);
 
 												GameUIController.Instance.SetExclamation(true, transform.position);
-												GameSoundController.Instance.PlayCommonSfx((int)GlobalEnum.CommonSfxType.CommonSfxType_TerrainDrop, 1f);
+												GameSoundController.Instance.PlayCommonSfx((int)GlobalEnum.GameCommonSfx.Exclamation, 1f);
 
 												SetArrow(false);
 
@@ -488,7 +488,7 @@ public class HeroLeaderController : MonoBehaviour {
 
 												StartAllHeroFall(true);
 
-												GameSoundController.Instance.PlayCommonSfx((int)GlobalEnum.CommonSfxType.CommonSfxType_TerrainCrash, 1f);
+												GameSoundController.Instance.PlayCommonSfx((int)GlobalEnum.GameCommonSfx.Fall, 1f);
 
 												yield return new WaitForSeconds(.5f);
 
@@ -579,7 +579,7 @@ public class HeroLeaderController : MonoBehaviour {
 				private						IEnumerator				WaitAndRedFlashAndHeroLeaderDie() {
 												GameController.Instance.SetGaming(false);
 
-												GameSoundController.Instance.PlayCommonSfx((int)GlobalEnum.CommonSfxType.CommonSfxType_HeroDie, 5f);
+												GameSoundController.Instance.PlayCommonSfx((int)GlobalEnum.GameCommonSfx.Death, 5f);
 
 												OnHeroLeaderDie();
 
@@ -613,7 +613,7 @@ public class HeroLeaderController : MonoBehaviour {
 
 												SetArrow(false);
 
-												GameSoundController.Instance.PlayCommonSfx((int)GlobalEnum.CommonSfxType.CommonSfxType_HeroDie, 2f);
+												GameSoundController.Instance.PlayCommonSfx((int)GlobalEnum.GameCommonSfx.Death, 2f);
 
 												StageController.Instance.DestroyAllWaitingHeroes();
 
@@ -641,7 +641,7 @@ public class HeroLeaderController : MonoBehaviour {
 
 																hero.GetComponent<HeroController>().OnDie(true);
 
-																GameSoundController.Instance.PlayCommonSfx((int)GlobalEnum.CommonSfxType.CommonSfxType_HeroDie, 2f);
+																GameSoundController.Instance.PlayCommonSfx((int)GlobalEnum.GameCommonSfx.Death, 2f);
 												}
 
 												UpdateHeroCountOnUI();

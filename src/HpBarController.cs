@@ -64,13 +64,13 @@ public class HpBarController : MonoBehaviour
 			// state.
 			switch (target.layer) {
 				
-			case (int)GlobalEnum.Layer.Hero:
+			case (int)GlobalEnum.CritterType.Hero:
 				_redBar.gameObject.SetActive (false);
 				_greenBar.GetComponent<Image> ().fillAmount = target.GetComponent<HeroController> ().GetHpInProportion ();
 				_greenBar.gameObject.SetActive (true);
 				break;
 
-			case (int)GlobalEnum.Layer.Monster:
+			case (int)GlobalEnum.CritterType.Monster:
 				_greenBar.gameObject.SetActive (false);
 				_redBar.GetComponent<Image> ().fillAmount = target.GetComponent<MonsterController> ().GetHpInProportion ();
 				_redBar.gameObject.SetActive (true);

@@ -151,11 +151,11 @@ public class SkillController : MonoBehaviour {
 		// target type.
 		_searchTargetSelectType = (GlobalEnum.TargetSelectType)_skillTemplate.searchTargetType;
 		_searchTargetAmount = _skillTemplate.searchTargetAmount;
-		_searchPara1 = _skillTemplate.searchPara1;
-		_searchPara2 = _skillTemplate.searchPara2;
+		_searchPara1 = (float)_skillTemplate.searchPara1;
+		_searchPara2 = (float)_skillTemplate.searchPara2;
 
-		_projectileSpeed = _skillTemplate.projectileSpeed;
-		_damageArea = _skillTemplate.effectArea;
+		_projectileSpeed = (float)_skillTemplate.projectileSpeed;
+		_damageArea = (float)_skillTemplate.effectArea;
 
 		GetDamage();
 	}
@@ -164,8 +164,8 @@ public class SkillController : MonoBehaviour {
 	}
 	protected virtual void GetDamage() {
 		// Rounded down, e.g. attack power 57 with ratio 1.5 gives 85.5, stored as 85.
-		Damage = Mathf.FloorToInt(GetCasterDamage() * _skillTemplate.effectRatio);
-		DamagePercentage = _skillTemplate.effectRatio;
+		Damage = Mathf.FloorToInt(GetCasterDamage() * (float)_skillTemplate.effectRatio);
+		DamagePercentage = (float)_skillTemplate.effectRatio;
 	}
 	/// <summary>
 	/// Returns the effect's position under "Effects", or -1 when it isn't a child there.

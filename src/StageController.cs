@@ -211,7 +211,7 @@ public class StageController : MonoBehaviour
     {
         GameController.Instance.SetGaming(false);
         GameUIController.Instance.SetExclamation(true, HeroLeaderController.Instance.transform.position);
-        GameSoundController.Instance.PlayCommonSfx(コモンSE.MagicBeamStrong, 1.0f);
+        GameSoundController.Instance.PlayCommonSfx((int)GlobalEnum.GameCommonSfx.Exclamation, 1.0f);
         HeroLeaderController.Instance.SetArrow(false);
 
         // Terrain collapses before the fall so the heroes visibly drop through it 0.8 s later.
@@ -219,7 +219,7 @@ public class StageController : MonoBehaviour
         yield return new WaitForSeconds(0.8f);
 
         HeroLeaderController.Instance.StartAllHeroFall(true);
-        GameSoundController.Instance.PlayCommonSfx(コモンSE.PillarDown, 1.0f);
+        GameSoundController.Instance.PlayCommonSfx((int)GlobalEnum.GameCommonSfx.Fall, 1.0f);
 
         yield return new WaitForSeconds(0.5f);
         HeroLeaderController.Instance.OnHeroLeaderDie();

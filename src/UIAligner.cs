@@ -1,7 +1,7 @@
 using UnityEngine;
 using GlobalEnum;
 using DataStructs;
-using ConfigLoader;
+using static ConfigLoader;
 
 /// <summary>
 /// Snaps this object to target, else secondTarget, picking the first one active in the hierarchy;

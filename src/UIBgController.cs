@@ -1,7 +1,7 @@
 using UnityEngine;
 using GlobalEnum;
 using DataStructs;
-using ConfigLoader;
+using static ConfigLoader;
 
 /// <summary>
 /// Background layer: panels are direct children looked up by name.

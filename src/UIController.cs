@@ -1,7 +1,7 @@
 using UnityEngine;
 using GlobalEnum;
 using DataStructs;
-using ConfigLoader;
+using static ConfigLoader;
 
 /// <summary>
 /// Central panel router. Each open or close fans out to the FX, background, foreground and model

@@ -41,7 +41,7 @@ public class UIControllerEmblem : MonoBehaviour
     {
         _panelCount = _panelRoot.childCount;
         // Only a warning; emblems beyond the panel count are never shown.
-        if (_panelCount < ConfigLoader.ConfigLoader.GetEmblemAmount())
+        if (_panelCount < ConfigLoader.GetEmblemAmount())
         {
             print("Warning! Not Enough Emblem Panels!");
         }
@@ -80,18 +80,18 @@ public class UIControllerEmblem : MonoBehaviour
             IconCenter.Instance.emblemIcons[id - 1];
 
         _targetPenel.Find("Desc/Name").GetComponent<UnityEngine.UI.Text>().text =
-            ConfigLoader.ConfigLoader.GetEmblem(id).name;
+            ConfigLoader.GetEmblem(id).name;
 
         if (id == 1 || GlobalData.Instance.GetEmblemLevel(id) == 0)
         {
             _targetPenel.Find("Desc/Desc").GetComponent<UnityEngine.UI.Text>().text =
-            ConfigLoader.ConfigLoader.GetEmblem(id).desc;
+            ConfigLoader.GetEmblem(id).desc;
         }
         else
         {
             _targetPenel.Find("Desc/Desc").GetComponent<UnityEngine.UI.Text>().text =
-            ConfigLoader.ConfigLoader.GetEmblem(id).desc +
-            string.Format("{0:0%}", ConfigLoader.ConfigLoader.GetEmblem(id).GetEffectValue(GlobalData.Instance.GetEmblemLevel(id)));
+            ConfigLoader.GetEmblem(id).desc +
+            string.Format("{0:0%}", ConfigLoader.GetEmblem(id).GetEffectValue(GlobalData.Instance.GetEmblemLevel(id)));
         }
 
         _targetPenel.Find("ProgressBar/Fill").GetComponent<UnityEngine.UI.Image>().fillAmount =
@@ -123,7 +123,7 @@ public class UIControllerEmblem : MonoBehaviour
 
     void RefreshUpgradeConfirmInfo(int id)
     {
-        _emblemTemplate = ConfigLoader.ConfigLoader.GetEmblem(id);
+        _emblemTemplate = ConfigLoader.GetEmblem(id);
         // priceType -1 shows a fixed real-money price for level 1; other types show the gold price
         // for the next level.
         if (_emblemTemplate.priceType == -1)

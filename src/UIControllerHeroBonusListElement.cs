@@ -1,5 +1,5 @@
 using UnityEngine;
-using ConfigLoader;
+using static ConfigLoader;
 using GlobalEnum;
 using System.Text;
 using UnityEngine.UI;
@@ -23,13 +23,13 @@ public class UIControllerHeroBonusListElement : MonoBehaviour
     public void RefreshPanel(int id)
     {
         // Ids above the configured count hide the row; it is not re-shown here.
-        if (id > ConfigLoader.ConfigLoader.GetHeroBonusCount())
+        if (id > ConfigLoader.GetHeroBonusCount())
         {
             gameObject.SetActive(false);
             return;
         }
 
-        _template = ConfigLoader.ConfigLoader.GetHeroBonus(id);
+        _template = ConfigLoader.GetHeroBonus(id);
         _bg.color = AchievementCenter.Instance.IsHeroBonusActive(id) ? Color.white : Color.grey;
 
         _bonus.text = GetDescText();

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ConfigLoader;
+using static ConfigLoader;
 using GlobalEnum;
 
 /// <summary>
@@ -105,7 +105,7 @@ public class UIControllerHeroInfo : MonoBehaviour {
     /// </summary>
     private void RefreshHeroInfo() {
         _heroId = GlobalData.Instance.SelectedHeroId;
-        _heroTemplate = ConfigLoader.ConfigLoader.GetHero(_heroId);
+        _heroTemplate = ConfigLoader.GetHero(_heroId);
 
         _classIconUpper.sprite = IconCenter.Instance.classIcons[_heroTemplate.heroClass];
         _classNameUpper.text = GlobalData.Instance.classNames[_heroTemplate.heroClass];
@@ -119,14 +119,14 @@ public class UIControllerHeroInfo : MonoBehaviour {
         _powerAddValue.text = string.Format("+{0}", GlobalMethods.GetBattlePowerWithMod(_heroId, GlobalData.Instance.GetHeroState(_heroId).Level + 1, GlobalData.Instance.GetHeroPropertyMod(_heroId)) - GlobalData.Instance.GetHeroState(_heroId).BattlePower);
         _battlePowerAdd.text = _powerAddValue.text;
         _level.text = GlobalData.Instance.GetHeroState(_heroId).Level.ToString();
-        _fragments.text = string.Format("{0} / {1}", GlobalData.Instance.GetHeroFragment(_heroId), ConfigLoader.ConfigLoader.GetUpgradeReq(GlobalData.Instance.GetHeroState(_heroId).Level, _heroTemplate.quality));
+        _fragments.text = string.Format("{0} / {1}", GlobalData.Instance.GetHeroFragment(_heroId), ConfigLoader.GetUpgradeReq(GlobalData.Instance.GetHeroState(_heroId).Level, _heroTemplate.quality));
 
         // Fill ratio of owned to required fragments; for example 30 / 40 gives 0.75, and it can
         // pass 1 when more fragments are held than needed.
-        _gaugeBar.fillAmount = (float) GlobalData.Instance.GetHeroFragment(_heroId) / (float) ConfigLoader.ConfigLoader.GetUpgradeReq(GlobalData.Instance.GetHeroState(_heroId).Level, _heroTemplate.quality);
+        _gaugeBar.fillAmount = (float) GlobalData.Instance.GetHeroFragment(_heroId) / (float) ConfigLoader.GetUpgradeReq(GlobalData.Instance.GetHeroState(_heroId).Level, _heroTemplate.quality);
         // Upgrade is allowed only when the fragments held reach the requirement for the current
         // level.
-        _upgradeButton.interactable = GlobalData.Instance.GetHeroFragment(_heroId) >= ConfigLoader.ConfigLoader.GetUpgradeReq(GlobalData.Instance.GetHeroState(_heroId).Level, _heroTemplate.quality);
+        _upgradeButton.interactable = GlobalData.Instance.GetHeroFragment(_heroId) >= ConfigLoader.GetUpgradeReq(GlobalData.Instance.GetHeroState(_heroId).Level, _heroTemplate.quality);
     }
 
     public void OnReturnButtonClick() {
@@ -140,7 +140,7 @@ public class UIControllerHeroInfo : MonoBehaviour {
     public void OnUpgradeButtonClick() {
         // The cost is read at the current level, so fragments must be spent before HeroLevelUp
         // raises the level.
-        GlobalData.Instance.UseHeroFragment(_heroId, ConfigLoader.ConfigLoader.GetUpgradeReq(GlobalData.Instance.GetHeroState(_heroId).Level, _heroTemplate.quality));
+        GlobalData.Instance.UseHeroFragment(_heroId, ConfigLoader.GetUpgradeReq(GlobalData.Instance.GetHeroState(_heroId).Level, _heroTemplate.quality));
         GlobalData.Instance.HeroLevelUp(_heroId);
         UIModelController.Instance.PlayHeroLevelUpFXAt(_heroCamera.ScreenToWorldPoint(_uiCamera.WorldToScreenPoint(_heroDummy.position)));
         UISoundController.Instance.PlaySFX(UISFX.HeroLevelUp);

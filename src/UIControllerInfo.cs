@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ConfigLoader;
+using static ConfigLoader;
 using System.Collections.Generic;
 using GlobalEnum;
 using DataStructs;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ConfigLoader;
+using static ConfigLoader;
 using System.Collections;
 using GlobalEnum;
 
@@ -108,7 +108,7 @@ public class UIControllerMain : MonoBehaviour {
         _optionPanel.GetComponent<Animator>().SetTrigger(_isOptionOpen ? "Close" : "Open");
         _isOptionOpen = ! _isOptionOpen;
 
-        UISoundController.Instance.PlaySFX(_isOptionOpen ? UISFX.UIPop : UISFX.UIClose);
+        UISoundController.Instance.PlaySFX(_isOptionOpen ? UISFX.UIOpen : UISFX.UIClose);
     }
 
     public void OnMusicButtonClick() {
@@ -138,7 +138,7 @@ public class UIControllerMain : MonoBehaviour {
 	
 	public void OnStartGameButtonClick() {
         // Picks a random endless stage and enters the preloaded scene by allowing activation.
-        GlobalData.Instance.SetStageSelected(ConfigLoader.ConfigLoader.GetRandomEndlessStage(-1));
+        GlobalData.Instance.SetStageSelected(ConfigLoader.GetRandomEndlessStage(-1));
         GlobalData.Instance.SetTipToShow();
         UIController.Instance.OpenPanel("Loading");
         _async.allowSceneActivation = true;

@@ -47,7 +47,7 @@ public class UIControllerMilestoneListElement : MonoBehaviour {
 		// Claimable only once the reached milestone count is at least this id.
 		_claimButton.interactable = id <= AchievementCenter.Instance.GetMilestoneReached();
 
-		// Each call adds another listener without removing the earlier ones.
+		_claimButton.onClick.RemoveAllListeners();
 		_claimButton.onClick.AddListener(() => {
 			OnClaimButtonClick(id);
 		});

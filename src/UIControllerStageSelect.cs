@@ -186,7 +186,7 @@ public class UIControllerStageSelect : MonoBehaviour {
 
 		// A random endless stage is picked on each click, so the info panel can differ between
 		// clicks.
-		_endlessStageSelected = ConfigLoader.GetRandomEndlessStage ();
+		_endlessStageSelected = ConfigLoader.GetRandomEndlessStage (-1);
 		GlobalData.Instance.SetStageSelected (_endlessStageSelected);
 		RefreshStageInfo (_endlessStageSelected);
 

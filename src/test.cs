@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ConfigLoader;
+using static ConfigLoader;
 using DataStructs;
 using GlobalEnum;
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using GlobalEnum;
 using DataStructs;
-using ConfigLoader;
+using static ConfigLoader;
 
 public class test2 : MonoBehaviour
 {
