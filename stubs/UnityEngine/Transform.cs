@@ -65,7 +65,8 @@ namespace UnityEngine
         }
         private readonly Dictionary<int, Transform> _extra = new Dictionary<int, Transform>();
 
-        internal Transform FindExisting(string path)
+        /// <summary>Host side: the object at path, without the placeholder rule.</summary>
+        public Transform FindExisting(string path)
         {
             Transform t = this;
             foreach (string part in path.Split('/'))

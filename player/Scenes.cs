@@ -1,0 +1,162 @@
+// Scene stand-ins: the engine scenes are not part of this source, so each builder makes what the
+// unwritten scene would hold: the objects that carry the project's scripts, under the names and
+// places the scripts find each other by, list rows one per config row, and the inspector values
+// the jobs need. Prefab references are blank placeholders. Every other object comes from the
+// engine stand-in's placeholder rule.
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Scenes
+{
+    public static void Register()
+    {
+        Engine.RegisterScene("Logo", Logo);
+        Engine.RegisterScene("UIMain", UIMain);
+    }
+
+    /// <summary>The object at path below parent (made as needed), with a component of type T.</summary>
+    static T Add<T>(Transform parent, string path) where T : Component { return parent.Find(path).gameObject.AddComponent<T>(); }
+    static T[] Blank<T>(int count, string name) where T : UnityEngine.Object, new() { return Enumerable.Range(1, count).Select(i => new T { name = name + i }).ToArray(); }
+    static GameObject Prefab(string name) { return Engine.Asset(() => new GameObject(name)); }
+    static GameObject Off(Transform parent, string path) { GameObject go = parent.Find(path).gameObject; go.SetActive(false); return go; }
+
+    static void Logo()
+    {
+        LogoController logo = new GameObject("Logo").AddComponent<LogoController>();
+        logo.globalDataPref = Engine.Asset(() =>
+        {
+            GlobalData data = new GameObject("GlobalData").AddComponent<GlobalData>();
+            data.snsAdress = new[] { "https://www.facebook.com/", "https://twitter.com/", "https://www.instagram.com/" };
+            data.presentGem = 50;
+            data.presentVersion = 1;
+            data.revivePriceInGem = 10;
+            data.reviveTimeByGem = 1;
+            data.reviveTimeByVideo = 1;
+            data.inputSensitivity = 200f;
+            data.walkSpeed = 3f;
+            data.monsterWalkSpeedMod = 0.8f;
+            data.pursuitSpeed = 5f;
+            data.critterGap = 1.2f;
+            data.stayMonsterTurnInterval = 2f;
+            data.startGameTime = 60f;
+            data.gameTimePerStage = 30f;
+            data.coinLootWeight = 60;
+            data.greenLootWeight = 20;
+            data.blueLootWeight = 10;
+            data.redLootWeight = 5;
+            data.diamondLootWeight = 5;
+            data.freePackCD = 4;
+            data.attackAccelRatio = 2f;
+            data.slowDownRatio = 0.5f;
+            data.CollectableWait = 1;
+            data.NormalStageCap = 10;
+            data.EndlessStageUnlockStage = 3;
+            data.loadingPeriodLength = new[] { 1f, 1f };
+            data.cashMark = "$";
+            data.idleHeroes = Enumerable.Range(1, 10).Select(i => new GameObject(string.Format("Hero{0:00}", i))).ToArray();
+            return data.gameObject;
+        });
+    }
+
+    static void UIMain()
+    {
+        Transform root = new GameObject("UIMain").transform;
+        UIController ui = root.gameObject.AddComponent<UIController>();
+        ui.uiSoundControllerPref = Engine.Asset(() =>
+        {
+            UISoundController sound = new GameObject("UISoundController").AddComponent<UISoundController>();
+            sound.uiBgm = new GameObject("UIBgm");
+            sound.uiBgmNoise = new[] { new GameObject("UIBgmCampFire"), new GameObject("UIBgmNoise") };
+            sound.uiSfxs = Blank<AudioClip>(Enum.GetValues(typeof(GlobalEnum.UISFX)).Length - 1, "UISfx");
+            return sound.gameObject;
+        });
+        root.gameObject.AddComponent<NoticeCenter>();
+        root.gameObject.AddComponent<AchievementCenter>();
+        IconCenter icons = root.gameObject.AddComponent<IconCenter>();
+        icons.heroPortraits = Blank<Sprite>(10, "Portrait");
+        icons.heroEmpty = new Sprite { name = "PortraitEmpty" };
+        icons.emblemIcons = Blank<Sprite>(10, "Emblem");
+        icons.emblemFrames = Blank<Sprite>(6, "EmblemFrame");
+        icons.emblemFrameSpecial = new Sprite { name = "EmblemFrameSpecial" };
+        icons.skillIcons = Blank<Sprite>(10, "Skill");
+        icons.skillExIcons = Blank<Sprite>(10, "SkillEx");
+        icons.leaderSkillIcons = Blank<Sprite>(10, "LeaderSkill");
+        icons.achievementIcons = Blank<Sprite>(20, "Achievement");
+        icons.shopIcons = Blank<Sprite>(6, "Shop");
+        icons.stagePreviews = Blank<Sprite>(3, "StagePreview");
+        icons.rewardCoin = new Sprite { name = "RewardCoin" };
+        icons.rewardDiamond = new Sprite { name = "RewardDiamond" };
+        icons.rewardHeroes = Blank<Sprite>(10, "RewardHero");
+        icons.classIcons = Blank<Sprite>(5, "Class");
+        icons.qualityTexts = Blank<Sprite>(5, "Quality");
+        root.gameObject.AddComponent<NumberCenter>().numbers = Blank<Sprite>(10, "Number");
+        root.gameObject.AddComponent<AdManager>();
+        root.gameObject.AddComponent<AnalyticManager>();
+        new GameObject("AndroidMessager").AddComponent<AndroidMessager>();
+
+        // Background layer: camera first, then the shop's backdrop list, a row per shop row.
+        Transform bg = new GameObject("UIBgRoot").transform;
+        bg.SetParent(root);
+        bg.gameObject.AddComponent<UIBgController>();
+        Add<Camera>(bg, "Camera");
+        Add<UIControllerShopBg>(bg, "Shop").bgs = Blank<Sprite>(3, "ShopBg");
+        for (int i = 0; i < ConfigLoader.GetShopCount(); i++) Add<UIShopModelDummy>(bg, "Shop/List/Content/" + i);
+        Off(bg, "Shop");
+
+        // Foreground layer: camera first, then one panel per screen.
+        Transform fg = new GameObject("UIFgRoot").transform;
+        fg.SetParent(root);
+        fg.gameObject.AddComponent<UIFgController>();
+        Add<Camera>(fg, "Camera");
+        Add<UIControllerMain>(fg, "Main");
+        Add<UIControllerMenuTab>(fg, "MenuTab");
+        Add<UIControllerHero>(fg, "Hero");
+        Add<UIHeroSelectDragListener>(fg, "Hero");
+        Add<UIControllerHeroInfo>(fg, "HeroInfo");
+        Add<UIControllerHeroBonus>(fg, "HeroBonus");
+        for (int i = 0; i < ConfigLoader.GetHeroBonusCount(); i++) Add<UIControllerHeroBonusListElement>(fg, "HeroBonus/List/Content/" + i);
+        Add<UIControllerEmblem>(fg, "Emblem");
+        for (int i = 0; i < ConfigLoader.GetEmblemAmount(); i++) fg.Find("Emblem/ScrollView/Content/" + i);
+        Add<UIControllerShop>(fg, "Shop");
+        for (int i = 0; i < 2; i++) fg.Find("Shop/Info/" + i);
+        Add<UIControllerVideo>(fg, "Video");
+        Add<UIVideoModelDummy>(fg, "Video/FreeGem");
+        Add<UIVideoModelDummy>(fg, "Video/FreePack");
+        Add<VideoButtonChecker>(fg, "Video/FreeGem/Video");
+        Add<VideoButtonChecker>(fg, "Video/FreePack/Video");
+        Add<UIControllerMilestone>(fg, "Milestone");
+        for (int i = 0; i < ConfigLoader.GetMilestoneCount(); i++) Add<UIControllerMilestoneListElement>(fg, "Milestone/List/Content/" + i);
+        Add<UIControllerSettings>(fg, "Settings");
+        Add<UIControllerCredits>(fg, "Credits");
+        Add<LogGetter>(fg, "Credits/Log/Text");
+        Add<UIControllerStageSelect>(fg, "StageSelect");
+        Add<UIScrollLimiter>(fg, "StageSelect/Map");
+        foreach (int stage in new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 501, 502, 503, 504 })
+            Add<UIFlagController>(fg, "StageSelect/Map/Content/Flags/" + stage);
+        Add<UIStartHeroDragListener>(fg, "StageSelect/StageInfo");
+        Add<UIControllerInfo>(fg, "Info");
+        UIInfoControllerLottery lottery = Add<UIInfoControllerLottery>(fg, "Info/Lottery");
+        lottery.lotteryCards = Enumerable.Range(0, 5).Select(i => fg.Find("Info/Lottery/Cards/" + i)).ToArray();
+        Add<UIControllerNewHero>(fg, "NewHero");
+        Add<UIControllerTutorial>(fg, "Tutorial");
+        Add<UIControllerLoading>(fg, "Loading");
+        foreach (Transform panel in fg)
+            if (panel.name != "Camera") panel.gameObject.SetActive(false);
+
+        // Model layer: the 3D scenes behind the panels; the hero pool is filled from GlobalData.
+        Transform model = new GameObject("UIModelRoot").transform;
+        model.SetParent(root);
+        model.gameObject.AddComponent<UIModelController>();
+        for (int i = 0; i < 5; i++) Add<UIMainHeroDummy>(model, "Main/UIScene/Hero/" + i);
+        model.Find("Pool");
+        for (int i = 0; i < ConfigLoader.GetShopCount(); i++) model.Find("Terrain/" + i);
+        for (int i = 0; i < 3; i++) model.Find("ShopItem/" + i);
+        foreach (string panel in new[] { "Hero", "Shop", "Video", "HeroInfo", "NewHero" }) Off(model, panel);
+
+        Transform fx = new GameObject("UIFXRoot").transform;
+        fx.SetParent(root);
+        fx.gameObject.AddComponent<UIFXController>();
+    }
+}
