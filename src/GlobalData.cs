@@ -423,7 +423,7 @@ public class GlobalData : MonoBehaviour
     {
         if (CurrencyState.Diamond + mod < 0L)
         {
-            if (UIController.Instance != null)
+            if (UIControllerInfo.Instance != null)
                 UIControllerInfo.Instance.ShowNotEnoughMoney("Diamond");
             return false;
         }
@@ -1010,7 +1010,7 @@ public class GlobalData : MonoBehaviour
         Save();
     }
 
-    private void OnApplicatinQuit()
+    private void OnApplicationQuit()
     {
         Save();
     }

@@ -1,0 +1,46 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// One started game for the in-process tests (the scripts' static state allows one start per
+/// process): PlayerPrefs in a temporary folder, a seeded Random, the splash run through.
+/// </summary>
+public class GameFixture
+{
+    public GameFixture()
+    {
+        PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"), "prefs.txt");
+        UnityEngine.Random.InitState(7);
+        Program.Start();
+        Engine.RunFor(1f);
+    }
+
+    /// <summary>Runs the built player as a child process with its own PlayerPrefs file and input; returns what it printed.</summary>
+    public static string RunPlayer(string prefsFile, params string[] input)
+    {
+        ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Player.dll") + "\"")
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            UseShellExecute = false,
+        };
+        info.Environment["PLAYERPREFS_FILE"] = prefsFile;
+        using (Process p = Process.Start(info))
+        {
+            p.StandardInput.Write(string.Join("\n", input) + "\n");
+            p.StandardInput.Close();
+            string output = p.StandardOutput.ReadToEnd();
+            p.WaitForExit();
+            Assert.Equal(0, p.ExitCode);
+            return output;
+        }
+    }
+
+    public static string NewPrefsFile() { return Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"), "prefs.txt"); }
+}
+
+[CollectionDefinition("Game")]
+public class GameCollection : ICollectionFixture<GameFixture> { }
