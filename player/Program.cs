@@ -74,7 +74,9 @@ public static class Program
     {
         if (method == null)
         {
-            target.GetComponent<Button>().onClick.Invoke();
+            Button button = target.GetComponent<Button>();
+            if (button.interactable) button.onClick.Invoke();
+            else Console.WriteLine(target.name + " is not interactable");
             return;
         }
         foreach (MonoBehaviour mb in target.GetComponents<MonoBehaviour>())

@@ -20,6 +20,18 @@ public static class Scenes
     static T Add<T>(Transform parent, string path) where T : Component { return parent.Find(path).gameObject.AddComponent<T>(); }
     static T[] Blank<T>(int count, string name) where T : UnityEngine.Object, new() { return Enumerable.Range(1, count).Select(i => new T { name = name + i }).ToArray(); }
     static GameObject Prefab(string name) { return Engine.Asset(() => new GameObject(name)); }
+    /// <summary>A row's portrait slots, each with its picture, name and amount children.</summary>
+    static void Portraits(Transform row, int count)
+    {
+        for (int i = 0; i < count; i++)
+            foreach (string part in new[] { "Portrait", "Name", "Amount" }) row.Find("Portraits/" + i + "/" + part);
+    }
+    static void Collider2D(Transform t, string tag, Vector3 position, Vector2 size)
+    {
+        t.gameObject.tag = tag;
+        t.position = position;
+        t.gameObject.AddComponent<BoxCollider2D>().size = size;
+    }
     static GameObject Off(Transform parent, string path) { GameObject go = parent.Find(path).gameObject; go.SetActive(false); return go; }
 
     static void Logo()
@@ -111,12 +123,34 @@ public static class Scenes
         fg.gameObject.AddComponent<UIFgController>();
         Add<Camera>(fg, "Camera");
         Add<UIControllerMain>(fg, "Main");
+        // The option drawer's buttons: child 0 the sound-on icon, child 1 the muted one.
+        foreach (string button in new[] { "Music", "SFX" })
+            foreach (string icon in new[] { "On", "Off" }) fg.Find("Main/OptionPanel/Mask/Panel/Buttons/" + button + "/" + icon);
         Add<UIControllerMenuTab>(fg, "MenuTab");
         Add<UIControllerHero>(fg, "Hero");
         Add<UIHeroSelectDragListener>(fg, "Hero");
-        Add<UIControllerHeroInfo>(fg, "HeroInfo");
+        // The roster: a row per hero, the five start slots, and the list's backdrop, each with the
+        // 2D collider and tag that the drag listener looks for.
+        Collider2D(fg.Find("Hero/Available"), "AvailableHeroBg", new Vector3(0, -3), new Vector2(12, 2));
+        for (int i = 0; i < ConfigLoader.GetHeroAmount(); i++)
+        {
+            Transform row = fg.Find(string.Format("Hero/Available/List/Hero({0})", i + 1));
+            row.gameObject.AddComponent<Button>();
+            row.gameObject.AddComponent<UIHeroHeroDummy>();
+            Collider2D(row, "AvailableHero", new Vector3(-4.5f + i, -3), new Vector2(0.9f, 0.9f));
+        }
+        for (int i = 0; i < 5; i++)
+        {
+            Transform slot = fg.Find(string.Format("Hero/Start/Start({0})", i + 1));
+            slot.Find("Info");
+            slot.Find("Button").gameObject.AddComponent<Button>();
+            Collider2D(slot, "StartHero", Vector3.zero, new Vector2(1.2f, 1.2f));
+        }
+        UIControllerHeroInfo heroInfo = Add<UIControllerHeroInfo>(fg, "HeroInfo");
+        Add<Button>(fg, "HeroInfo/LevelUp").onClick.AddListener(heroInfo.OnUpgradeButtonClick);
         Add<UIControllerHeroBonus>(fg, "HeroBonus");
-        for (int i = 0; i < ConfigLoader.GetHeroBonusCount(); i++) Add<UIControllerHeroBonusListElement>(fg, "HeroBonus/List/Content/" + i);
+        for (int i = 0; i < ConfigLoader.GetHeroBonusCount(); i++)
+            Portraits(Add<UIControllerHeroBonusListElement>(fg, "HeroBonus/List/Content/" + i).transform, 3);
         Add<UIControllerEmblem>(fg, "Emblem");
         for (int i = 0; i < ConfigLoader.GetEmblemAmount(); i++) fg.Find("Emblem/ScrollView/Content/" + i);
         Add<UIControllerShop>(fg, "Shop");
@@ -127,7 +161,8 @@ public static class Scenes
         Add<VideoButtonChecker>(fg, "Video/FreeGem/Video");
         Add<VideoButtonChecker>(fg, "Video/FreePack/Video");
         Add<UIControllerMilestone>(fg, "Milestone");
-        for (int i = 0; i < ConfigLoader.GetMilestoneCount(); i++) Add<UIControllerMilestoneListElement>(fg, "Milestone/List/Content/" + i);
+        for (int i = 0; i < ConfigLoader.GetMilestoneCount(); i++)
+            Portraits(Add<UIControllerMilestoneListElement>(fg, "Milestone/List/Content/" + i).transform, 2);
         Add<UIControllerSettings>(fg, "Settings");
         Add<UIControllerCredits>(fg, "Credits");
         Add<LogGetter>(fg, "Credits/Log/Text");
@@ -136,11 +171,15 @@ public static class Scenes
         foreach (int stage in new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 501, 502, 503, 504 })
             Add<UIFlagController>(fg, "StageSelect/Map/Content/Flags/" + stage);
         Add<UIStartHeroDragListener>(fg, "StageSelect/StageInfo");
+        Off(fg, "StageSelect/StageInfo");
         Add<UIControllerInfo>(fg, "Info");
         UIInfoControllerLottery lottery = Add<UIInfoControllerLottery>(fg, "Info/Lottery");
         lottery.lotteryCards = Enumerable.Range(0, 5).Select(i => fg.Find("Info/Lottery/Cards/" + i)).ToArray();
         Add<UIControllerNewHero>(fg, "NewHero");
         Add<UIControllerTutorial>(fg, "Tutorial");
+        // The menu tutorials, two steps each.
+        foreach (string tutorial in new[] { "FirstGame", "LevelUpHero", "EndlessGuide", "UpgradeEmblem", "BossGuide" })
+            for (int i = 1; i <= 2; i++) fg.Find("Tutorial/" + tutorial + "/Step" + i);
         Add<UIControllerLoading>(fg, "Loading");
         foreach (Transform panel in fg)
             if (panel.name != "Camera") panel.gameObject.SetActive(false);
@@ -149,7 +188,7 @@ public static class Scenes
         Transform model = new GameObject("UIModelRoot").transform;
         model.SetParent(root);
         model.gameObject.AddComponent<UIModelController>();
-        for (int i = 0; i < 5; i++) Add<UIMainHeroDummy>(model, "Main/UIScene/Hero/" + i);
+        for (int i = 0; i < 5; i++) Add<UIMainHeroDummy>(model, "Main/UIScene/Hero/" + i).transform.position = new Vector3(-3f + 1.5f * i, 1f);
         model.Find("Pool");
         for (int i = 0; i < ConfigLoader.GetShopCount(); i++) model.Find("Terrain/" + i);
         for (int i = 0; i < 3; i++) model.Find("ShopItem/" + i);

@@ -441,6 +441,8 @@ public class GlobalData : MonoBehaviour
 
     private void RefreshDiamondOnUI()
     {
+        if (UIControllerMenuTab.Instance != null)
+            UIControllerMenuTab.Instance.RefreshDiamond(CurrencyState.Diamond);
     }
     #endregion
     #region Starting Heroes

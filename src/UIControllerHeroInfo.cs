@@ -119,6 +119,13 @@ public class UIControllerHeroInfo : MonoBehaviour {
         _powerAddValue.text = string.Format("+{0}", GlobalMethods.GetBattlePowerWithMod(_heroId, GlobalData.Instance.GetHeroState(_heroId).Level + 1, GlobalData.Instance.GetHeroPropertyMod(_heroId)) - GlobalData.Instance.GetHeroState(_heroId).BattlePower);
         _battlePowerAdd.text = _powerAddValue.text;
         _level.text = GlobalData.Instance.GetHeroState(_heroId).Level.ToString();
+        // At the level cap there is no next requirement to show or meet.
+        if (GlobalData.Instance.GetHeroState(_heroId).Level >= GlobalData.HERO_LEVEL_CAP) {
+            _fragments.text = GlobalData.Instance.GetHeroFragment(_heroId).ToString();
+            _gaugeBar.fillAmount = 1f;
+            _upgradeButton.interactable = false;
+            return;
+        }
         _fragments.text = string.Format("{0} / {1}", GlobalData.Instance.GetHeroFragment(_heroId), ConfigLoader.GetUpgradeReq(GlobalData.Instance.GetHeroState(_heroId).Level, _heroTemplate.quality));
 
         // Fill ratio of owned to required fragments; for example 30 / 40 gives 0.75, and it can
