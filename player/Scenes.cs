@@ -14,6 +14,7 @@ public static class Scenes
     {
         Engine.RegisterScene("Logo", Logo);
         Engine.RegisterScene("UIMain", UIMain);
+        Engine.RegisterScene("Loading", Loading);
     }
 
     /// <summary>The object at path below parent (made as needed), with a component of type T.</summary>
@@ -70,6 +71,11 @@ public static class Scenes
             data.idleHeroes = Enumerable.Range(1, 10).Select(i => new GameObject(string.Format("Hero{0:00}", i))).ToArray();
             return data.gameObject;
         });
+    }
+
+    static void Loading()
+    {
+        new GameObject("Loading").AddComponent<LoadingController>();
     }
 
     static void UIMain()
@@ -171,6 +177,12 @@ public static class Scenes
         foreach (int stage in new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 501, 502, 503, 504 })
             Add<UIFlagController>(fg, "StageSelect/Map/Content/Flags/" + stage);
         Add<UIStartHeroDragListener>(fg, "StageSelect/StageInfo");
+        // The stage's start line-up: slots, a row per hero (named by hero id) and the rows' backdrop.
+        Collider2D(fg.Find("StageSelect/StageInfo/AvailableHeros"), "AvailableHeroBg", new Vector3(0, -2), new Vector2(12, 2));
+        for (int i = 0; i < ConfigLoader.GetHeroAmount(); i++)
+            Collider2D(fg.Find(string.Format("StageSelect/StageInfo/AvailableHeros/List/Hero({0})/Portrait", i + 1)).parent, "AvailableHero", new Vector3(-4.5f + i, -2), new Vector2(0.9f, 0.9f));
+        for (int i = 0; i < 5; i++)
+            Collider2D(fg.Find(string.Format("StageSelect/StageInfo/StartHeros/List/Start({0})/Portrait", i + 1)).parent, "StartHero", new Vector3(-3f + 1.5f * i, 2), new Vector2(1.2f, 1.2f));
         Off(fg, "StageSelect/StageInfo");
         Add<UIControllerInfo>(fg, "Info");
         UIInfoControllerLottery lottery = Add<UIInfoControllerLottery>(fg, "Info/Lottery");

@@ -72,10 +72,10 @@ public class AndroidMessager : MonoBehaviour
       for (int index = 0; index < this._tempSkuDetailArr.Length; ++index)
         this._skuDetails[index] = Regex.Split(this._tempSkuDetailArr[index], ";;");
       this._isReady = true;
+      this.AddLog("Unity | Sku Details: ");
+      for (int index = 0; index < this._skuDetails.Length; ++index)
+        this.AddLog(string.Format("Unity | {0} | {1} | {2}", (object) this._skuDetails[index][0], (object) this._skuDetails[index][1], (object) this._skuDetails[index][2]));
     }
-    this.AddLog("Unity | Sku Details: ");
-    for (int index = 0; index < this._skuDetails.Length; ++index)
-      this.AddLog(string.Format("Unity | {0} | {1} | {2}", (object) this._skuDetails[index][0], (object) this._skuDetails[index][1], (object) this._skuDetails[index][2]));
   }
 
   public string[] GetSkuDetailsBySku(string sku)
@@ -119,13 +119,9 @@ public class AndroidMessager : MonoBehaviour
         {
           foreach (KeyValuePair<string, string> keyValuePair in new List<KeyValuePair<string, string>>(this._consumePending))
           {
-            for (int index = 0; index < this._purchaseList.Length; ++index)
-            {
-              if (this.CheckIfSkuInPurchaseList(keyValuePair.Value))
-                this.RemoveConsumePending(keyValuePair.Key);
-              else
-                this.AddItem(keyValuePair.Value);
-            }
+            if (!this.CheckIfSkuInPurchaseList(keyValuePair.Value))
+              this.AddItem(keyValuePair.Value);
+            this.RemoveConsumePending(keyValuePair.Key);
           }
         }
         this._isFirst = false;

@@ -754,12 +754,9 @@ public class GlobalData : MonoBehaviour
         SaveEndlessToday();
     }
 
-    /// <summary>
-    /// Returns the daily allowance constant, not the remaining count held in EndlessToday.
-    /// </summary>
     public int GetEndlessToday()
     {
-        return ENDLESS_PER_DAY;
+        return EndlessToday;
     }
 
     private long GetLastEndless()
@@ -1408,6 +1405,9 @@ public class GlobalData : MonoBehaviour
     private void LoadEndlessToday()
     {
         EndlessToday = ObscuredPrefs.GetInt("EndlessToday", ENDLESS_PER_DAY);
+        // A last endless run on an earlier day than today gives the day's tries back.
+        if (GetLastEndless() >= 0 && new DateTime(GetLastEndless()).Date < DateTime.Now.Date)
+            SetEndlessToday(ENDLESS_PER_DAY);
     }
 
     /// <summary>

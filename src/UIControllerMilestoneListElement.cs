@@ -72,8 +72,7 @@ public class UIControllerMilestoneListElement : MonoBehaviour {
 	}
 
 	public void RefreshPanel(int id) {
-		// Uses >= here where InitPanel uses >, so the last milestone id also hides the row.
-		if (id >= ConfigLoader.GetMilestoneCount ()) {
+		if (id > ConfigLoader.GetMilestoneCount ()) {
 			this.gameObject.SetActive (false);
 			return;
 		} 

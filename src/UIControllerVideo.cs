@@ -137,7 +137,7 @@ public class UIControllerVideo : MonoBehaviour {
 		// The preview hero comes from the quality of the last entry in the free pack lottery list.
 		_targetHeroQuality = ConfigLoader.GetLotteryList (ConfigLoader.GetShop (2).itemTypePara) [ConfigLoader.GetLotteryList (ConfigLoader.GetShop (2).itemTypePara).Count - 1].para;
 		_r = ConfigLoader.GetHeroesInQuality (_targetHeroQuality) [UnityEngine.Random.Range (0, ConfigLoader.GetHeroesInQuality (_targetHeroQuality).Count)];
-		_freePack.GetComponent<UIVideoModelDummy>().AttachTargetModel (_heroList[_r], true);
+		_freePack.GetComponent<UIVideoModelDummy>().AttachTargetModel (_heroList[_r - 1], true);
 		_freePack.GetComponent<UIVideoModelDummy> ().AttachTargetTerrain (_terrainList [1]);
 	}
 

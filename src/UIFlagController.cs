@@ -108,6 +108,8 @@ public class UIFlagController : MonoBehaviour {
 			_isCoolingDown = true;
 
 		} else {
+			transform.Find ("Unavailable").gameObject.SetActive (false);
+			transform.Find ("Message").gameObject.SetActive (false);
 			transform.Find ("Available").gameObject.SetActive (true);
 			transform.Find ("Available").GetComponent<Button> ().onClick.AddListener (OnFlagClick);
 			_isCoolingDown = false;

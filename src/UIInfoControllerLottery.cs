@@ -28,12 +28,12 @@ public class UIInfoControllerLottery : MonoBehaviour {
 	public void ShowLotteryResults(List <DataStructs.LotteryResult> lotteryResults) {
 		RefreshLotteryCards(lotteryResults);
 
-		StartCoroutine(ShowCards());
+		StartCoroutine(ShowCards(lotteryResults.Count));
 	}
 
 
 	private void RefreshLotteryCards(List<DataStructs.LotteryResult> lotteryResults) {
-		for (int i = 0; i < lotteryCards.Length; i++) {
+		for (int i = 0; i < lotteryResults.Count; i++) {
 			// Type 1 is coins, 2 is diamonds and 3 is a hero; any other type only updates the
 			// amount, so the card keeps its old icon and name.
 			switch (lotteryResults[i].type) {
@@ -58,8 +58,8 @@ public class UIInfoControllerLottery : MonoBehaviour {
 	}
 
 
-	private IEnumerator ShowCards() {		
-		for (int i = 0; i < lotteryCards.Length; i++) {
+	private IEnumerator ShowCards(int count) {		
+		for (int i = 0; i < count; i++) {
 			// Waits 0.8 s before every card, so with five cards the last one appears after 4 s and
 			// the button 1 s after that.
 			yield return new WaitForSeconds(0.8f);

@@ -19,7 +19,12 @@ public class GameFixture
     }
 
     /// <summary>Runs the built player as a child process with its own PlayerPrefs file and input; returns what it printed.</summary>
-    public static string RunPlayer(string prefsFile, params string[] input)
+    public static string RunPlayer(string prefsFile, params string[] input) { return RunPlayer(prefsFile, false, input); }
+
+    /// <summary>The same with the store's billing client never set up.</summary>
+    public static string RunPlayerDisconnected(string prefsFile, params string[] input) { return RunPlayer(prefsFile, true, input); }
+
+    static string RunPlayer(string prefsFile, bool offline, string[] input)
     {
         ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Player.dll") + "\"")
         {
@@ -28,6 +33,7 @@ public class GameFixture
             UseShellExecute = false,
         };
         info.Environment["PLAYERPREFS_FILE"] = prefsFile;
+        if (offline) info.Environment["GOOGLE_PLAY_OFFLINE"] = "1";
         using (Process p = Process.Start(info))
         {
             p.StandardInput.Write(string.Join("\n", input) + "\n");

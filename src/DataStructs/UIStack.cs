@@ -18,7 +18,7 @@ namespace DataStructs
         public void Init()
         {
             _uiStack = new Stack<string[]>();
-            _ignoreList = new List<string>() { "StageSelect", "Hero", "Emblem", "Achievement", "Shop" };
+            _ignoreList = new List<string>() { "StageSelect", "Hero", "Emblem", "Achievement", "Shop", "NewHero" };
         }
 
         public void Push(string content)

@@ -25,8 +25,8 @@ namespace UnityEngine
     {
         /// <summary>The GameObject the Java side sends its answers to.</summary>
         public static string Receiver = "AndroidMessager";
-        /// <summary>Whether the billing client sets up; when false the store is never ready.</summary>
-        public static bool Connected = true;
+        /// <summary>Whether the billing client sets up (GOOGLE_PLAY_OFFLINE=1 says no); when false the store is never ready.</summary>
+        public static bool Connected = Environment.GetEnvironmentVariable("GOOGLE_PLAY_OFFLINE") != "1";
         /// <summary>Only a test's own call sets this: then a purchase is answered as paid.</summary>
         public static bool AnswerPaid;
         static int orders;
