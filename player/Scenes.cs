@@ -15,6 +15,7 @@ public static class Scenes
         Engine.RegisterScene("Logo", Logo);
         Engine.RegisterScene("UIMain", UIMain);
         Engine.RegisterScene("Loading", Loading);
+        Engine.RegisterScene("Game", Game);
     }
 
     /// <summary>The object at path below parent (made as needed), with a component of type T.</summary>
@@ -76,6 +77,95 @@ public static class Scenes
     static void Loading()
     {
         new GameObject("Loading").AddComponent<LoadingController>();
+    }
+
+    /// <summary>A prefab whose instances the code reads a script of the project from: that script on its root.</summary>
+    static T Prefab<T>(string name) where T : Component { return Engine.Asset(() => new GameObject(name).AddComponent<T>().gameObject).GetComponent<T>(); }
+    static GameObject[] Prefabs(int count, string name) { return Enumerable.Range(1, count).Select(i => Prefab(name + i)).ToArray(); }
+
+    static void Game()
+    {
+        new GameObject("GameController").AddComponent<GameController>();
+        new GameObject("StageController").AddComponent<StageController>().gateSfx = new AudioClip { name = "Gate" };
+        Transform blocks = new GameObject("StageBlockManager").transform;
+        blocks.gameObject.AddComponent<StageBlockManager>();
+        foreach (string part in new[] { "Current", "Next", "Last", "Pool", "Boss", "Treasure", "Start", "BackObstacle" }) blocks.Find(part);
+
+        // The heroes' roots: the leader beside the pool, the team and the waiting heroes.
+        Transform heroes = new GameObject("Heroes").transform;
+        foreach (string part in new[] { "Pool", "Team", "Wait" }) heroes.Find(part);
+        HeroLeaderController leader = Add<HeroLeaderController>(heroes, "Leader");
+        foreach (string part in new[] { "Magnet", "Effects/Shield", "Arrow", "LeaderSkillRoot" }) leader.transform.Find(part);
+        Transform monsters = new GameObject("Monsters").transform;
+        foreach (string part in new[] { "Active", "Pool" }) monsters.Find(part);
+        Transform bosses = new GameObject("Bosses").transform;
+
+        Transform ui = new GameObject("GameUI").transform;
+        GameUIController gameUI = ui.gameObject.AddComponent<GameUIController>();
+        gameUI.uiCamera = Add<Camera>(ui, "UICamera");
+        gameUI.gameCamera = new GameObject("GameCamera").AddComponent<Camera>();
+        gameUI.uiHeroPrefs = Prefabs(ConfigLoader.GetHeroAmount(), "UIHero");
+        gameUI.hpBarOffset = new Vector3(0, 2, 0);
+        gameUI.hpBarDuaration = 2f;
+        gameUI.hpBarFadeDuaration = 0.5f;
+        foreach (string part in new[] { "HpBarRoot", "HeroLabelRoot", "BG", "Loading", "Game", "Pause/SFX/On", "Pause/SFX/Off", "Pause/Music/On", "Pause/Music/Off", "Pause/QuitWarning", "ReviveConfirm", "GameEnd" }) ui.Find(part);
+        Off(ui, "Pause");
+        Off(ui, "ReviveConfirm");
+        Off(ui, "GameEnd");
+
+        Transform collectables = new GameObject("CollectableController").transform;
+        collectables.gameObject.AddComponent<CollectableController>();
+        foreach (string part in new[] { "Item", "Coin", "Key" }) collectables.Find(part);
+
+        StageLoader loader = new GameObject("StageLoader").AddComponent<StageLoader>();
+        loader.sceneRoot = new GameObject("Scene").transform;
+        loader.heroRoot = heroes;
+        loader.monsterRoot = monsters;
+        loader.bossRoot = bosses;
+        loader.stagePoolRoot = blocks.Find("Pool");
+        loader.bossStagePoolRoot = blocks.Find("Boss");
+        loader.treasureStagePoolRoot = blocks.Find("Treasure");
+        loader.startStagePoolRoot = blocks.Find("Start");
+        loader.mainLight = new GameObject("MainLight");
+        loader.stagePrefs = new StageLoader.StageScene[0];
+        loader.stageBlocks = Prefabs(3, "StageBlock");
+        loader.bossBlocks = Prefabs(1, "BossBlock");
+        loader.treasureBlocks = Prefabs(1, "TreasureBlock");
+        loader.startBlocks = Prefabs(1, "StartBlock");
+        loader.heroCommonFx = Prefabs(2, "HeroFx");
+        loader.redFlashController = new RuntimeAnimatorController { name = "RedFlash" };
+        loader.monsterPrefs = Prefabs(3, "Monster");
+        loader.monsterTeamBase = Engine.Asset(() => { GameObject team = new GameObject("MonsterTeam"); team.transform.Find("Leader"); team.transform.Find("Team"); return team; });
+        loader.monsterCommonFx = Prefabs(2, "MonsterFx");
+        loader.bossPrefs = Prefabs(4, "Boss");
+        loader.elitePrefs = new GameObject[0];
+        loader.uiRoot = ui;
+        loader.collectableItemRoot = collectables.Find("Item");
+        loader.collectableItemPrefs = Prefabs(ConfigLoader.GetCollectableItemAmount(), "Collectable");
+        loader.coinRoot = collectables.Find("Coin");
+        loader.coinPref = Prefab("Coin");
+        loader.keyRoot = collectables.Find("Key");
+        loader.keyPref = Prefab("Key");
+        loader.hpBarPref = Prefab<HpBarController>("HpBar").gameObject;
+        loader.heroLabelPref = Prefab<HeroLabelController>("HeroLabel").gameObject;
+        loader.leaderSkillPrefs = new[] { Prefab<LeaderSkillController>("LeaderSkill").gameObject };
+        loader.chestPref = Prefab("Chest");
+        loader.portalPref = Prefab("Portal");
+
+        InputListener input = new GameObject("InputListener").AddComponent<InputListener>();
+        input._camera = gameUI.gameCamera;
+        for (int i = 0; i < 3; i++) input.transform.Find("Trail" + i);
+        Transform tutorial = Add<GameTutorialController>(ui, "Tutorial").transform;
+        for (int i = 1; i <= 2; i++) tutorial.Find("BasicMove/Step" + i);
+        Add<GameUIFXController>(ui, "FX");
+        Transform icons = new GameObject("StateIcons").transform;
+        icons.gameObject.AddComponent<StateIconController>();
+        icons.Find("Active");
+        foreach (string icon in new[] { "AttackAccel", "Magnet", "Shield" }) Off(icons, "Pool/" + icon);
+        GameSoundController sound = new GameObject("GameSoundController").AddComponent<GameSoundController>();
+        sound.gameBgms = new[] { Prefab("GameBgm") };
+        sound.commonSfx = Blank<AudioClip>(Enum.GetValues(typeof(GlobalEnum.GameCommonSfx)).Length, "CommonSfx");
+        sound.skillSfx = Blank<AudioClip>(Enum.GetValues(typeof(GlobalEnum.SkillSfx)).Length, "SkillSfx");
     }
 
     static void UIMain()

@@ -80,8 +80,7 @@ public class ArrowBlast : MonoBehaviour {
 				StartCoroutine(WaitAndSendTargetList());
 			}
 		} else {
-			// The blast can add the first target again, so the list may hold duplicates.
-			if (other.transform.parent.gameObject.layer == (int)_skillController.GetHitTargetType()) {
+			if (other.transform.parent.gameObject.layer == (int)_skillController.GetHitTargetType() && !_resultList.Contains(other.transform.parent.gameObject)) {
 				_resultList.Add(other.transform.parent.gameObject);
 			}
 		}

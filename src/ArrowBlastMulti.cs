@@ -91,7 +91,7 @@ public class ArrowBlastMulti : MonoBehaviour {
 				StartCoroutine(WaitAndSendTargetList());
 			}
 		} else {
-			if (other.transform.parent.gameObject.layer == (int)_skillController.GetHitTargetType()) {
+			if (other.transform.parent.gameObject.layer == (int)_skillController.GetHitTargetType() && !_resultList.Contains(other.transform.parent.gameObject)) {
 				_resultList.Add(other.transform.parent.gameObject);
 			}
 		}

@@ -169,6 +169,7 @@ public class Canon : MonoBehaviour
 		_isMoving = false;
 		_isColliding = false;
 		_resultList.Clear();
+		_collider.enabled = false;
 
 		if(transform.localPosition != _originalLocalPos) {
 			transform.localPosition = _originalLocalPos;

@@ -177,6 +177,7 @@ public class CanonBurst : MonoBehaviour
 		_isMoving = false;
 		_isColliding = false;
 		_resultList.Clear();
+		_collider.enabled = false;
 
 		if(transform.localPosition != _originalLocalPos) {
 			transform.localPosition = _originalLocalPos;

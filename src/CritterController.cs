@@ -649,7 +649,7 @@ public class CritterController : MonoBehaviour {
 			else if (name == "SkillEx") {
 				_skillExController = transform.Find(name).GetComponent<SkillController>();
 				_skillExEffect = transform.Find("Effects/AttackEx");
-				_skillExController.AttachSkillCastDelegate(OnSkillCast);
+				_skillExController.AttachSkillCastDelegate(OnExSkillCast);
 				_skillExController.SetSkill(id);
 			}
 		}
@@ -681,7 +681,7 @@ public class CritterController : MonoBehaviour {
 			_targetAnimator = transform.GetChild(0).GetComponent<Animator>();
 		}
 		if (_critterType == GlobalEnum.CritterType.Monster && _isBoss) {
-			_targetAnimator.SetTrigger(string.Format("Stand_", ConfigLoader.GetMonster(Id).animType));
+			_targetAnimator.SetTrigger(string.Format("Stand_{0}", ConfigLoader.GetMonster(Id).animType));
 			_targetAnimator.SetTrigger("Walk");
 		}
 		_targetAnimator.SetTrigger("Attack");
@@ -692,7 +692,7 @@ public class CritterController : MonoBehaviour {
 			_targetAnimator = transform.GetChild(0).GetComponent<Animator>();
 		}
 		if (_critterType == GlobalEnum.CritterType.Monster && _isBoss) {
-			_targetAnimator.SetTrigger(string.Format("Stand_", ConfigLoader.GetMonster(Id).exAnim));
+			_targetAnimator.SetTrigger(string.Format("Stand_{0}", ConfigLoader.GetMonster(Id).exAnim));
 			_targetAnimator.SetTrigger("Walk");
 		}
 		_targetAnimator.SetTrigger("Attack");

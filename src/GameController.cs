@@ -284,7 +284,7 @@ public class GameController : MonoBehaviour
 		}
 		else
 		{
-			_heroLootWeightParaA = _stageTemplate.lootChanceHeroUpper / (1 - GlobalData.Instance.GetStartHeroCount());
+			_heroLootWeightParaA = (float)_stageTemplate.lootChanceHeroUpper / (1 - GlobalData.Instance.GetStartHeroCount());
 			_heroLootWeightParaB = _stageTemplate.lootChanceHeroUpper - _heroLootWeightParaA;
 		}
 	}
@@ -320,7 +320,7 @@ public class GameController : MonoBehaviour
             r = Random.Range(0, _sumWeight);
             if (r >= _lootWeight_Nothing)
             {
-                CollectableController.Instance.LootCoinAt(target, offset, GetCoinType(), false);
+                CollectableController.Instance.LootCoinAt(target, offset, GetCoinType(), isCoinDoSelfDestroy);
             }
         }
         else

@@ -90,6 +90,8 @@ public class GameUIController : MonoBehaviour
 		_loadingFXDummyL = transform.Find ("Loading/FXDummyL");
 		_loadingFXDummyR = transform.Find ("Loading/FXDummyR");
 		_pauseRoot = transform.Find ("Pause");
+		_sfxRoot = _pauseRoot.Find ("SFX");
+		_musicRoot = _pauseRoot.Find ("Music");
 
 		_stageProgress = transform.Find("Game/StageProgress/Fill").GetComponent<Image>();
 
@@ -460,6 +462,7 @@ public class GameUIController : MonoBehaviour
 		InputListener.Instance.ShutDownTrail ();
 
 		_pauseRoot.gameObject.SetActive (true);
+		RefreshPauseButtons ();
 
 		UISoundController.Instance.PlaySFX (GlobalEnum.UISFX.UIOpen);
 	}
@@ -652,6 +655,14 @@ public class GameUIController : MonoBehaviour
 	private Transform _targetLabel;
 	public void ShowHeroLabelOver(Transform hero)
 	{
+		_targetLabel = GetNextHeroLabel ();
+		if (_targetLabel == null) {
+			return;
+		}
+
+		_targetLabel.GetComponent<HeroLabelController> ().SetTarget (hero);
+		_targetLabel.gameObject.SetActive (true);
+		_heroLabelDic [hero] = _targetLabel;
 	}
 
 

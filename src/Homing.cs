@@ -72,9 +72,7 @@ public class Homing : MonoBehaviour
 			return;
 		}
 
-		// Unlike the arrows this checks x for the "not started" marker, so a real start with x at
-		// or below -0.5 keeps snapping back to the current position.
-		if(_lastPos.x <= -0.5f) { _lastPos = transform.position; }
+		if(_lastPos.y <= -0.5f) { _lastPos = transform.position; }
 
 		GetMovePara(_targetList);
 		

@@ -87,8 +87,7 @@ public class HomingMulti : MonoBehaviour
 			return;
 		}
 
-		// The "not started" marker is checked on x, as in Homing.
-		if(_lastPos.x <= -0.5f) { _lastPos = transform.position; }
+		if(_lastPos.y <= -0.5f) { _lastPos = transform.position; }
 
 		GetMovePara(_target);
 		

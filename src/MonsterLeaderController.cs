@@ -240,8 +240,7 @@ public class MonsterLeaderController : MonoBehaviour
     /// <summary>
     /// Leader death kills every member and disables spawning; the wave finish is reported at most
     /// once per enable and never for boss squads. A member death kills it and everyone after it
-    /// under the team root; _startDie is not cleared there, so later member deaths cascade from
-    /// index 0.
+    /// under the team root.
     /// </summary>
     public void OnTeamMemberDie(Transform target, bool isLeader, bool playSFX = true, bool doLoot = true, bool informStageController = true)
     {
@@ -275,6 +274,7 @@ public class MonsterLeaderController : MonoBehaviour
         }
         else
         {
+            _startDie = false;
             for (int i = 0; i < _teamRoot.childCount; i++)
             {
                 if (_teamRoot.GetChild(i) == target)

@@ -147,9 +147,7 @@ public class SkillController : MonoBehaviour {
 		_searchTargetType = GetTargetType(_skillTemplate.searchTargetType);
 		_hitTargetType = GetTargetType(_skillTemplate.hitTargetType);
 
-		// The select type is cast from searchTargetType, the same field that gives the search
-		// target type.
-		_searchTargetSelectType = (GlobalEnum.TargetSelectType)_skillTemplate.searchTargetType;
+		_searchTargetSelectType = (GlobalEnum.TargetSelectType)_skillTemplate.searchTargetSelectType;
 		_searchTargetAmount = _skillTemplate.searchTargetAmount;
 		_searchPara1 = (float)_skillTemplate.searchPara1;
 		_searchPara2 = (float)_skillTemplate.searchPara2;

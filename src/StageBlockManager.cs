@@ -260,7 +260,8 @@ public class StageBlockManager : MonoBehaviour
 
 	public void ResetGates()
 	{
-
+		_targetCurrent.GetComponent<StageBlockController> ().ResetGates ();
+		_targetNext.GetComponent<StageBlockController> ().ResetGates ();
 	}
 
 	public bool IsNextGateOpen()

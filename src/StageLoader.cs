@@ -217,6 +217,9 @@ public class StageLoader : MonoBehaviour
             }
         }
 
+        //CREATE LEADER SKILL
+        HeroLeaderController.Instance.AddLeaderSkill(leaderSkillPrefs[_leaderSkillId], ConfigLoader.GetHero(_startHeroes[0]).skill);
+
         yield return 0;
         //------------
         //CREATE ACTIVE MONSTERS BY DEFAULT
@@ -261,7 +264,7 @@ public class StageLoader : MonoBehaviour
             _go.transform.Find("Collider").gameObject.AddComponent<CritterCollider>();
             // Boss ids start at 101, so boss slot 0 is id 101.
             _go.AddComponent<MonsterController>().SetProperty(i + 101, 1, bossRoot);
-            _go.GetComponent<MonsterController>().AddCommonFx(heroCommonFx);
+            _go.GetComponent<MonsterController>().AddCommonFx(monsterCommonFx);
             _go.SetActive(false);
             StageController.Instance.AddToBossList(_go.transform);
         }

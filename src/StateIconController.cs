@@ -48,6 +48,25 @@ public class StateIconController : MonoBehaviour
     //called by outer script
     public void SetState(GlobalEnum.CollectableItemType type, bool isActive)
     {
+        switch (type)
+        {
+            case GlobalEnum.CollectableItemType.AttackAccel:
+                _targetIcon = _attackAccelIcon;
+                break;
+            case GlobalEnum.CollectableItemType.Magnet:
+                _targetIcon = _magnetIcon;
+                break;
+            case GlobalEnum.CollectableItemType.Shield:
+                _targetIcon = _shieldIcon;
+                break;
+            default:
+                return;
+        }
+
+        if (isActive)
+            ActivateIcon(_targetIcon);
+        else
+            DeactivateIcon(_targetIcon);
     }
 
     //UI operation

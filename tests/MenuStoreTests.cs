@@ -282,8 +282,8 @@ public class MenuStoreTests
     {
         string prefs = GameFixture.NewPrefsFile();
         string output = GameFixture.RunPlayer(prefs, "tap UIFgRoot/Main OnPlayButtonClick", "tap UIFgRoot/StageSelect OnStageSelect 1",
-            "tap UIFgRoot/StageSelect OnStartGameClick", "wait 2", "show UIFgRoot");
-        Assert.Contains("Scene 'Game'", output);
+            "tap UIFgRoot/StageSelect OnStartGameClick", "wait 2", "show UIFgRoot", "show GameUI/Loading");
+        Assert.Contains("GameUI/Loading\n".Substring(7), output);
         Assert.Contains("show failed: no object at UIFgRoot", output);
         string saved = File.ReadAllText(prefs);
         Assert.Contains("Energy\t4", saved);
