@@ -283,7 +283,7 @@ public class MenuStoreTests
         string prefs = GameFixture.NewPrefsFile();
         string output = GameFixture.RunPlayer(prefs, "tap UIFgRoot/Main OnPlayButtonClick", "tap UIFgRoot/StageSelect OnStageSelect 1",
             "tap UIFgRoot/StageSelect OnStartGameClick", "wait 2", "show UIFgRoot", "show GameUI/Loading");
-        Assert.Contains("GameUI/Loading\n".Substring(7), output);
+        Assert.Contains("Loading\n  FXDummyL", output);
         Assert.Contains("show failed: no object at UIFgRoot", output);
         string saved = File.ReadAllText(prefs);
         Assert.Contains("Energy\t4", saved);

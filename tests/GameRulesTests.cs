@@ -1,0 +1,209 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DataStructs;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The rules the game scene rests on, through its real classes: the "Game" scene stand-in is loaded
+/// beside the menu for its singletons, and removed after each test.
+/// </summary>
+[Collection("Game")]
+public class GameRulesTests : IDisposable
+{
+    readonly List<GameObject> _scene;
+
+    public GameRulesTests()
+    {
+        GlobalData.Instance.SetStageSelected(1);
+        int before = Engine.Roots().Count;
+        AsyncOperation load = Application.LoadLevelAdditiveAsync("Game");
+        while (!load.isDone) Engine.Step();
+        Engine.RunFor(0.2f);
+        _scene = Engine.Roots().Skip(before).ToList();
+    }
+
+    public void Dispose()
+    {
+        GameController.Instance.SetGaming(false);
+        foreach (GameObject root in _scene) UnityEngine.Object.Destroy(root);
+        Engine.Step();
+        GlobalData.Instance.SetStageSelected(-1);
+    }
+
+    [Fact]
+    public void CritterDamageHealingAndReductionWithAndWithoutTheHeroBonus()
+    {
+        CritterProperty plain = new CritterProperty(GlobalEnum.CritterType.Hero, 7, 1);
+        int max = plain.MaxHp;
+        plain.ModifyCurrentHp(-25);
+        Assert.Equal(max - 25, plain.CurrentHp);
+        plain.ModifyCurrentHpInPercentage(0.1f);
+        Assert.Equal(max - 25 + Mathf.FloorToInt(max * 0.1f), plain.CurrentHp);
+        plain.ModifyCurrentHpInPercentage(1f);
+        Assert.Equal(max, plain.CurrentHp);
+        plain.ModifyCurrentHp(-10 * max);
+        Assert.Equal(0, plain.CurrentHp);
+
+        // Hero-set bonus: +20% hp, def 0.6 is a damage reduction of 0.2.
+        CritterProperty bonus = new CritterProperty(GlobalEnum.CritterType.Hero, 7, 1) { PropertyMod = new HeroPropertyMod(0.1f, 0.6f, 0.2f) };
+        bonus.ApplyPropertyMod();
+        Assert.Equal(max + Mathf.FloorToInt(max * 0.2f), bonus.MaxHp);
+        Assert.Equal(plain.AttackPower + Mathf.FloorToInt(plain.AttackPower * 0.1f), bonus.AttackPower);
+        bonus.ResetHp();
+        bonus.ModifyCurrentHp(-10);
+        Assert.Equal(bonus.MaxHp - 8, bonus.CurrentHp);
+        bonus.ModifyCurrentHpInPercentage(-0.5f);
+        Assert.Equal(bonus.MaxHp - 8 + Mathf.FloorToInt(bonus.MaxHp * (-0.5f + 0.6f / 3f)), bonus.CurrentHp);
+        // Whatever the reduction, a hit deals at least 1, and a reduced percentage never heals.
+        CritterProperty armoured = new CritterProperty(GlobalEnum.CritterType.Hero, 7, 1) { PropertyMod = new HeroPropertyMod(0, 3f, 0) };
+        armoured.ApplyPropertyMod();
+        armoured.ModifyCurrentHp(-10);
+        Assert.Equal(armoured.MaxHp - 1, armoured.CurrentHp);
+        armoured.ModifyCurrentHpInPercentage(-0.5f);
+        Assert.Equal(armoured.MaxHp - 1, armoured.CurrentHp);
+
+        // Monsters: stats from the monster row, canAttack 0 means it attacks.
+        CritterProperty monster = new CritterProperty(GlobalEnum.CritterType.Monster, 1, 3);
+        Assert.Equal((int)(ConfigLoader.GetMonster(1).baseHp + 2 * ConfigLoader.GetMonster(1).hpPerLevel), monster.MaxHp);
+        Assert.True(monster.CanAttack);
+    }
+
+    [Fact]
+    public void TeamBuffersExpireAndSwitchTheirStateAndIconOff()
+    {
+        HeroLeaderController team = HeroLeaderController.Instance;
+        Transform icons = GameObject.Find("StateIcons").transform;
+        GameController.Instance.SetGaming(true);
+        team.SetShield(true, -(int)GlobalEnum.CollectableItemType.Shield);
+        team.SetMagnet(true, -(int)GlobalEnum.CollectableItemType.Magnet);
+        Assert.True(team.TeamState.IsShielded);
+        Assert.True(team.transform.Find("Effects/Shield").gameObject.activeSelf);
+        Assert.Equal("Active", icons.Find("Active/Shield").parent.name);
+        Assert.True(icons.Find("Active/Magnet").gameObject.activeSelf);
+
+        // A longer shield replaces the running one; a shorter one is dropped.
+        Engine.RunFor(4f);
+        team.GetComponent<TeamBufferController>().AddBuffer((int)GlobalEnum.TeamBufferEffectType.Shield, 2f);
+        Engine.RunFor(4.1f + 0.5f);
+        Assert.False(team.TeamState.IsShielded);
+        Assert.False(team.TeamState.IsMagnet);
+        Assert.False(team.transform.Find("Effects/Shield").gameObject.activeSelf);
+        Assert.False(icons.Find("Pool/Shield").gameObject.activeSelf);
+        Assert.False(icons.Find("Pool/Magnet").gameObject.activeSelf);
+        Assert.Equal("Fade", icons.Find("Pool/Shield").GetComponent<Animator>().triggers.Last());
+
+        // While play is stopped, buffers do not run down.
+        team.SetShield(true, -(int)GlobalEnum.CollectableItemType.Shield);
+        GameController.Instance.SetGaming(false);
+        Engine.RunFor(9f);
+        Assert.True(team.TeamState.IsShielded);
+    }
+
+    [Fact]
+    public void LootRollDropsCoinsByTheStageWeights()
+    {
+        UnityEngine.Random.InitState(11);
+        Transform coins = GameObject.Find("CollectableController").transform.Find("Coin");
+        GameObject coin = Engine.Asset(() => new GameObject("Coin"));
+        coin.AddComponent<Coin>();
+        GameObject live = UnityEngine.Object.Instantiate(coin, coins);
+        live.SetActive(false);
+        Transform spot = new GameObject("Spot").transform;
+        _scene.Add(spot.gameObject);
+        int drops = 0;
+        for (int i = 0; i < 2000; i++)
+        {
+            GameController.Instance.GetLootAt(spot, Vector3.zero, true);
+            if (live.activeSelf) { drops++; live.SetActive(false); }
+        }
+        ConfigLoader.Stage stage = ConfigLoader.GetStageConfig(1);
+        float expected = (float)stage.lootChanceCoin / (stage.lootChanceNothing + stage.lootChanceCoin);
+        Assert.InRange(drops / 2000f, expected - 0.04f, expected + 0.04f);
+        // With nothing's weight cleared, every roll drops.
+        GameController.Instance.GetLootAt(spot, Vector3.zero, true, mustLoot: true);
+        Assert.True(live.activeSelf);
+    }
+
+    [Fact]
+    public void SkillTakesItsSelectTypeAndTargetsFromTheTable()
+    {
+        GameObject caster = new GameObject("Caster") { layer = (int)GlobalEnum.CritterType.Hero };
+        _scene.Add(caster);
+        caster.transform.Find("Model");
+        LeaderSkillController skill = caster.transform.Find("Skill").gameObject.AddComponent<LeaderSkillController>();
+        skill.SetSkill(9);
+        Assert.Equal((GlobalEnum.TargetSelectType)ConfigLoader.GetSkill(9).searchTargetSelectType, skill.GetSearchTargetSelectType());
+        Assert.Equal(GlobalEnum.TargetSelectType.All, skill.GetSearchTargetSelectType());
+        Assert.Equal(GlobalEnum.CritterType.Monster, skill.GetHitTargetType());
+        skill.SetSkill(201);
+        Assert.Equal(GlobalEnum.CritterType.Hero, skill.GetHitTargetType());
+        Assert.Equal((float)ConfigLoader.GetSkill(201).effectRatio, skill.DamagePercentage);
+    }
+
+    [Fact]
+    public void SwipeTurnsTheLeaderAndLeavesATurnPointForTheTeam()
+    {
+        // A leader hero with its skill, as the hero prefab would hold it.
+        GameObject hero = new GameObject("Hero") { layer = (int)GlobalEnum.CritterType.Hero };
+        hero.transform.Find("Model");
+        hero.transform.Find("Skill").gameObject.AddComponent<SkillController>();
+        hero.transform.Find("Collider").gameObject.AddComponent<CritterCollider>();
+        hero.AddComponent<HeroController>().SetProperty(7);
+        HeroLeaderController.Instance.SetLeader(hero.transform);
+        HeroLeaderController.Instance.StartGame();
+        GameController.Instance.SetGaming(true);
+        Assert.Equal(GlobalEnum.DirectionEnum.Up, HeroLeaderController.Instance.GetLastWaypoint().Direction);
+
+        Program.Run("swipe right");
+        Engine.RunFor(0.1f);
+        Assert.Equal(GlobalEnum.DirectionEnum.Right, HeroLeaderController.Instance.GetLastWaypoint().Direction);
+        Assert.Equal(90f, hero.transform.GetChild(0).localEulerAngles.y, 3);
+        // Straight back is no turn.
+        Program.Run("swipe left");
+        Engine.RunFor(0.1f);
+        Assert.Equal(GlobalEnum.DirectionEnum.Right, HeroLeaderController.Instance.GetLastWaypoint().Direction);
+        Program.Run("swipe up");
+        Engine.RunFor(0.1f);
+        Assert.Equal(GlobalEnum.DirectionEnum.Up, HeroLeaderController.Instance.GetLastWaypoint().Direction);
+    }
+}
+
+[Collection("Game")]
+public class ProgressMaskTests
+{
+    [Fact]
+    public void MilestoneAndTutorialBitsAreKeptPerIdAndSaved()
+    {
+        long milestones = GlobalData.Instance.GetMilestoneClaimProgress();
+        AchievementCenter.Instance.InitMilestone();
+        Assert.Equal(milestones != 0, AchievementCenter.Instance.IsMilestoneClaimed(1) || AchievementCenter.Instance.IsMilestoneClaimed(2) || AchievementCenter.Instance.IsMilestoneClaimed(3));
+        Assert.False(AchievementCenter.Instance.IsMilestoneClaimed(65));
+
+        // Tutorials: bit p of a 64-bit mask, past 63 counted as finished and never stored.
+        long before = GlobalData.Instance.GetTutorialProgress();
+        TutorialCenter.Instance.FinishTutorial((int)GlobalEnum.Tutorial.ReviveGuide);
+        Assert.True(TutorialCenter.Instance.IsTutorialFinish((int)GlobalEnum.Tutorial.ReviveGuide));
+        Assert.Equal(before | 1L << (int)GlobalEnum.Tutorial.ReviveGuide, GlobalData.Instance.GetTutorialProgress());
+        Assert.Equal((before | 1L << 37).ToString(), UnityEngine.PlayerPrefs.GetString("TutorialProgress"));
+        Assert.Equal((before & 1L << 36) != 0, TutorialCenter.Instance.IsTutorialFinish(36));
+        TutorialCenter.Instance.FinishTutorial(64);
+        Assert.True(TutorialCenter.Instance.IsTutorialFinish(64));
+        Assert.Equal(before | 1L << 37, GlobalData.Instance.GetTutorialProgress());
+    }
+
+    [Fact]
+    public void GameSceneLoadsFromTheStartThroughStageSelect()
+    {
+        string output = GameFixture.RunPlayer(GameFixture.NewPrefsFile(), "tap UIFgRoot/Main OnPlayButtonClick", "tap UIFgRoot/StageSelect OnStageSelect 1",
+            "tap UIFgRoot/StageSelect OnStartGameClick", "wait 3", "show GameUI/Game", "show Heroes/Pool");
+        // The run reaches the game scene's loading screen and pools, and stops at the first hero of
+        // the lineup: the idle-hero prefab holds no "Skill" with its SkillController, so the load
+        // never hands over to the game UI.
+        Assert.Contains("Game\n  StageProgress\n    Fill\n  StageInfo\n    Stage: 0", output);
+        Assert.Contains("at HeroController.SetProperty", output);
+        Assert.Contains("at StageLoader.LoadScene", output);
+        Assert.Contains("Pool\n  Hero01\n    Collider", output);
+    }
+}
