@@ -110,6 +110,7 @@ public static class Scenes
         gameUI.hpBarFadeDuaration = 0.5f;
         foreach (string part in new[] { "HpBarRoot", "HeroLabelRoot", "BG", "Loading", "Game", "Pause/SFX/On", "Pause/SFX/Off", "Pause/Music/On", "Pause/Music/Off", "Pause/QuitWarning", "ReviveConfirm", "GameEnd" }) ui.Find(part);
         Off(ui, "Pause");
+        Off(ui, "Pause/QuitWarning");
         Off(ui, "ReviveConfirm");
         Off(ui, "GameEnd");
 

@@ -143,6 +143,48 @@ public class GameRulesTests : IDisposable
     }
 
     [Fact]
+    public void PausePanelShowsAndTogglesTheSoundStateThenResumes()
+    {
+        GameController.Instance.SetGaming(true);
+        bool mute = GlobalData.Instance.IsSfxMute;
+        Program.Run("tap GameUI OnPauseButtonClick");
+        Transform pause = GameObject.Find("GameUI").transform.Find("Pause");
+        Assert.True(pause.gameObject.activeSelf);
+        Assert.False(GameController.Instance.IsGaming);
+        Assert.Equal(!mute, pause.Find("SFX/On").gameObject.activeSelf);
+        Assert.Equal(!GlobalData.Instance.IsMusicMute, pause.Find("Music/On").gameObject.activeSelf);
+        Program.Run("tap GameUI OnSFXButtonClick");
+        Assert.Equal(!mute, GlobalData.Instance.IsSfxMute);
+        Assert.Equal(!mute, pause.Find("SFX/Off").gameObject.activeSelf);
+        Program.Run("tap GameUI OnSFXButtonClick");
+        Program.Run("tap GameUI OnResumeButtonClick");
+        Assert.False(pause.gameObject.activeSelf);
+        Assert.True(GameController.Instance.IsGaming);
+    }
+
+    [Fact]
+    public void WaitingHeroesGetAFreeLabelEachUntilClosed()
+    {
+        Transform labels = GameObject.Find("GameUI").transform.Find("HeroLabelRoot");
+        for (int i = 0; i < 2; i++) UnityEngine.Object.Instantiate(StageLoader.Instance.heroLabelPref, labels).SetActive(false);
+        Transform first = new GameObject("Waiting1").transform, second = new GameObject("Waiting2").transform, third = new GameObject("Waiting3").transform;
+        _scene.AddRange(new[] { first.gameObject, second.gameObject, third.gameObject });
+        GameUIController.Instance.ShowHeroLabelOver(first);
+        GameUIController.Instance.ShowHeroLabelOver(second);
+        GameUIController.Instance.ShowHeroLabelOver(third);
+        Assert.True(labels.GetChild(0).gameObject.activeSelf);
+        Assert.True(labels.GetChild(1).gameObject.activeSelf);
+        GameUIController.Instance.CloseHeroLabelOver(first);
+        Assert.False(labels.GetChild(0).gameObject.activeSelf);
+        // The freed label goes to the next waiting hero.
+        GameUIController.Instance.ShowHeroLabelOver(third);
+        Assert.True(labels.GetChild(0).gameObject.activeSelf);
+        GameUIController.Instance.CloseHeroLabelOver(second);
+        GameUIController.Instance.CloseHeroLabelOver(third);
+        Assert.False(labels.GetChild(0).gameObject.activeSelf || labels.GetChild(1).gameObject.activeSelf);
+    }
+
+    [Fact]
     public void SwipeTurnsTheLeaderAndLeavesATurnPointForTheTeam()
     {
         // A leader hero with its skill, as the hero prefab would hold it.
