@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -45,8 +46,24 @@ public class GameFixture
         }
     }
 
-    public static string NewPrefsFile() { return Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"), "prefs.txt"); }
+    /// <summary>A PlayerPrefs file of its own for a child process, holding the saved lines given.</summary>
+    public static string NewPrefsFile(params string[] lines)
+    {
+        string prefs = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"), "prefs.txt");
+        Directory.CreateDirectory(Path.GetDirectoryName(prefs));
+        if (lines.Length > 0) File.WriteAllLines(prefs, lines);
+        return prefs;
+    }
 }
 
 [CollectionDefinition("Game")]
 public class GameCollection : ICollectionFixture<GameFixture> { }
+
+/// <summary>What a player sees and taps, by path, in the started game.</summary>
+public static class Screens
+{
+    public static GameObject At(string path) { return Program.Path(path); }
+    public static bool Active(string path) { return At(path).activeInHierarchy; }
+    public static string TextAt(string path) { return At(path).GetComponent<Text>().text; }
+    public static void Tap(string line) { Program.Run("tap " + line); }
+}

@@ -6,15 +6,12 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Screens;
 
 /// <summary>Menu jobs part 2: store and shop, lottery, videos, milestones, stage select.</summary>
 [Collection("Game")]
 public class MenuStoreTests
 {
-    static GameObject At(string path) { return Program.Path(path); }
-    static bool Active(string path) { return At(path).activeInHierarchy; }
-    static string TextAt(string path) { return At(path).GetComponent<Text>().text; }
-    static void Tap(string line) { Program.Run("tap " + line); }
     static void SetCoins(long coins) { GlobalData.Instance.ModCoin(coins - GlobalData.Instance.CurrencyState.Coin); }
 
     /// <summary>Presses OK on the new-hero screen until the draw is all shown; returns the heroes shown.</summary>
@@ -255,24 +252,16 @@ public class MenuStoreTests
         return mark.parent.parent.parent.parent.name + "/" + mark.parent.parent.parent.name + "/" + mark.parent.parent.name + "/" + mark.parent.name;
     }
 
-    static string Prefs(params string[] lines)
-    {
-        string prefs = GameFixture.NewPrefsFile();
-        Directory.CreateDirectory(Path.GetDirectoryName(prefs));
-        File.WriteAllLines(prefs, lines);
-        return prefs;
-    }
-
     [Fact]
     public void EndlessTriesShowCountRefillOnANewDayAndRunOut()
     {
         string[] input = { "tap UIFgRoot/Main OnPlayButtonClick", "show UIFgRoot/StageSelect/EndlessStage/LeftTimes", "tap UIFgRoot/StageSelect OnEndlessStageClick", "show UIFgRoot/StageSelect/StageInfo/UpperPanel/Info/DescTitle" };
-        string yesterday = GameFixture.RunPlayer(Prefs("StageCleared\t3", "EndlessToday\t0", "LastEndless\t" + DateTime.Now.AddDays(-1).Ticks), input);
+        string yesterday = GameFixture.RunPlayer(GameFixture.NewPrefsFile("StageCleared\t3", "EndlessToday\t0", "LastEndless\t" + DateTime.Now.AddDays(-1).Ticks), input);
         Assert.Contains("Text: 今日剩余次数：2", yesterday);
         Assert.Contains("DescTitle\n  Text: Endless", yesterday);
-        string used = GameFixture.RunPlayer(Prefs("StageCleared\t3", "EndlessToday\t1", "LastEndless\t" + DateTime.Now.Ticks), input);
+        string used = GameFixture.RunPlayer(GameFixture.NewPrefsFile("StageCleared\t3", "EndlessToday\t1", "LastEndless\t" + DateTime.Now.Ticks), input);
         Assert.Contains("Text: 今日剩余次数：1", used);
-        string none = GameFixture.RunPlayer(Prefs("StageCleared\t3", "EndlessToday\t0", "LastEndless\t" + DateTime.Now.Ticks), input);
+        string none = GameFixture.RunPlayer(GameFixture.NewPrefsFile("StageCleared\t3", "EndlessToday\t0", "LastEndless\t" + DateTime.Now.Ticks), input);
         Assert.Contains("Text: 今日次数已用尽", none);
         Assert.DoesNotContain("DescTitle\n  Text", none);
     }
@@ -289,7 +278,7 @@ public class MenuStoreTests
         Assert.Contains("Energy\t4", saved);
         Assert.Contains("StartHero0\t7", saved);
 
-        string noEnergy = GameFixture.RunPlayer(Prefs("Energy\t0", "LastEnergyUsed\t" + DateTime.Now.Ticks), "tap UIFgRoot/Main OnPlayButtonClick",
+        string noEnergy = GameFixture.RunPlayer(GameFixture.NewPrefsFile("Energy\t0", "LastEnergyUsed\t" + DateTime.Now.Ticks), "tap UIFgRoot/Main OnPlayButtonClick",
             "tap UIFgRoot/StageSelect OnStageSelect 1", "tap UIFgRoot/StageSelect OnStartGameClick", "show UIFgRoot/StageSelect/Warning");
         Assert.Contains("Text: 体力不足", noEnergy);
     }

@@ -4,15 +4,12 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Screens;
 
 /// <summary>Menu jobs through the "UIMain" scene stand-in, each test starting from the Main panel.</summary>
 [Collection("Game")]
 public class MenuTests
 {
-    static GameObject At(string path) { return Program.Path(path); }
-    static bool Active(string path) { return At(path).activeInHierarchy; }
-    static string TextAt(string path) { return At(path).GetComponent<Text>().text; }
-    static void Tap(string line) { Program.Run("tap " + line); }
     static AudioSource Music { get { return GameObject.Find("UISoundController").transform.Find("UIBgm").GetComponent<AudioSource>(); } }
     static AudioSource Sfx { get { return GameObject.Find("UISoundController").GetComponent<AudioSource>(); } }
 
@@ -111,9 +108,7 @@ public class MenuTests
     [Fact]
     public void EnergyRegainedOnLoadFromTheClock()
     {
-        string prefs = GameFixture.NewPrefsFile();
-        Directory.CreateDirectory(Path.GetDirectoryName(prefs));
-        File.WriteAllLines(prefs, new[] { "Energy\t1", "LastEnergyUsed\t" + DateTime.Now.AddSeconds(-700).Ticks });
+        string prefs = GameFixture.NewPrefsFile("Energy\t1", "LastEnergyUsed\t" + DateTime.Now.AddSeconds(-700).Ticks);
         string output = GameFixture.RunPlayer(prefs, "tap UIFgRoot/Main OnMenuButtonClick", "show UIFgRoot/MenuTab/Money/Energy");
         Assert.Contains("Energy\n  Value: 3", output);
     }
