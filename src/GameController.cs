@@ -273,7 +273,6 @@ public class GameController : MonoBehaviour
 	/// <summary>
 	/// Hero weight is linear in the hero count: A·n + B, with A = upper/(1 - start) and B = upper -
 	/// A, giving upper at n=1 and 0 at n=start. Example: upper 20, start 5 → A=-5, B=25; n=3 → 10.
-	/// Config values are ints, so the division truncates first: 20/(1-3) = -10, but 10/(1-4) = -3.
 	/// </summary>
 	void GetHeroLootWeightPara()
 	{

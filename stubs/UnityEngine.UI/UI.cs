@@ -30,7 +30,6 @@ namespace UnityEngine.UI
     public class ScrollRect : Behaviour
     {
         public Vector2 normalizedPosition;
-        public RectTransform content;
         public void StopMovement() { }
     }
 }

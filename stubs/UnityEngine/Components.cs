@@ -39,16 +39,14 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
         internal virtual bool Contains(Vector3 p) { return false; }
     }
     public class BoxCollider : Collider
     {
         public Vector3 size = Vector3.one;
-        public Vector3 center;
         internal override bool Contains(Vector3 p)
         {
-            Vector3 s = Vector3.Scale(size, transform.lossyScale) / 2, d = p - (transform.position + center);
+            Vector3 s = Vector3.Scale(size, transform.lossyScale) / 2, d = p - transform.position;
             return Mathf.Abs(d.x) <= s.x && Mathf.Abs(d.y) <= s.y && Mathf.Abs(d.z) <= s.z;
         }
     }
@@ -115,7 +113,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public bool loop, mute;
         public bool isPlaying { get; private set; }
         /// <summary>Every clip played, in order.</summary>
         public readonly List<AudioClip> played = new List<AudioClip>();
@@ -125,7 +122,6 @@ namespace UnityEngine
     }
 
     public class Sprite : Object { }
-    public class Texture : Object { }
     public class Material : Object
     {
         readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();

@@ -19,8 +19,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine(message); }
-        public static void LogError(object message) { Console.WriteLine(message); }
     }
 
     public enum RuntimePlatform { WindowsPlayer = 2, LinuxPlayer = 13, Android = 11 }
