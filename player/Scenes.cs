@@ -109,6 +109,9 @@ public static class Scenes
         gameUI.hpBarDuaration = 2f;
         gameUI.hpBarFadeDuaration = 0.5f;
         foreach (string part in new[] { "HpBarRoot", "HeroLabelRoot", "BG", "Loading", "Game", "Pause/SFX/On", "Pause/SFX/Off", "Pause/Music/On", "Pause/Music/Off", "Pause/QuitWarning", "ReviveConfirm", "GameEnd" }) ui.Find(part);
+        // The loading bar's two ends, between which its anim moves.
+        ui.Find("Loading/EdgeL").localPosition = new Vector3(-4, 0);
+        ui.Find("Loading/EdgeR").localPosition = new Vector3(4, 0);
         Off(ui, "Pause");
         Off(ui, "Pause/QuitWarning");
         Off(ui, "ReviveConfirm");
@@ -226,6 +229,7 @@ public static class Scenes
         Add<UIControllerMenuTab>(fg, "MenuTab");
         Add<UIControllerHero>(fg, "Hero");
         Add<UIHeroSelectDragListener>(fg, "Hero");
+        Off(fg, "Hero/NoLeaderWarning");
         // The roster: a row per hero, the five start slots, and the list's backdrop, each with the
         // 2D collider and tag that the drag listener looks for.
         Collider2D(fg.Find("Hero/Available"), "AvailableHeroBg", new Vector3(0, -3), new Vector2(12, 2));
@@ -250,6 +254,7 @@ public static class Scenes
             Portraits(Add<UIControllerHeroBonusListElement>(fg, "HeroBonus/List/Content/" + i).transform, 3);
         Add<UIControllerEmblem>(fg, "Emblem");
         for (int i = 0; i < ConfigLoader.GetEmblemAmount(); i++) fg.Find("Emblem/ScrollView/Content/" + i);
+        Off(fg, "Emblem/UpgradeConfirm");
         Add<UIControllerShop>(fg, "Shop");
         for (int i = 0; i < 2; i++) fg.Find("Shop/Info/" + i);
         Add<UIControllerVideo>(fg, "Video");
@@ -274,6 +279,7 @@ public static class Scenes
             Collider2D(fg.Find(string.Format("StageSelect/StageInfo/AvailableHeros/List/Hero({0})/Portrait", i + 1)).parent, "AvailableHero", new Vector3(-4.5f + i, -2), new Vector2(0.9f, 0.9f));
         for (int i = 0; i < 5; i++)
             Collider2D(fg.Find(string.Format("StageSelect/StageInfo/StartHeros/List/Start({0})/Portrait", i + 1)).parent, "StartHero", new Vector3(-3f + 1.5f * i, 2), new Vector2(1.2f, 1.2f));
+        Off(fg, "StageSelect/StageInfo/DraggingPortrait");
         Off(fg, "StageSelect/StageInfo");
         Add<UIControllerInfo>(fg, "Info");
         UIInfoControllerLottery lottery = Add<UIInfoControllerLottery>(fg, "Info/Lottery");

@@ -265,7 +265,8 @@ public class CritterProperty
         if (_critterType != GlobalEnum.CritterType.Hero)
             return;
 
-        // Rebuilding from the template resets CurrentHp to full and drops any applied PropertyMod.
+        // Rebuilding from the template resets CurrentHp to full and drops any applied PropertyMod;
+        // GlobalData.HeroLevelUp gives the hero its mod back.
         InitAsHero(Level + 1);
     }
 

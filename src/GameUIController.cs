@@ -200,6 +200,8 @@ public class GameUIController : MonoBehaviour
 
 	void OnLoadUpdate (float loadPercent)
 	{
+		// 0 gives the left edge and 1 the right, as the loading scene's anim does.
+		_loadingAnim.localPosition = Vector3.Lerp (_startPos, _endPos, loadPercent);
 	}
 
 	public void EndLoadingFX ()

@@ -249,6 +249,7 @@ public class GlobalData : MonoBehaviour
     public void HeroLevelUp(int id)
     {
         _heroStates[id - 1].LevelUp();
+        _heroStates[id - 1].RefreshBattlePower(_heroPropertyMods[id - 1]);
         SaveHeroLevels();
     }
     /// <summary>
@@ -404,6 +405,8 @@ public class GlobalData : MonoBehaviour
             UIControllerMain.Instance.RefreshGem(CurrencyState.Coin);
         if (UIControllerShop.Instance != null)
             UIControllerShop.Instance.RefreshGem(CurrencyState.Coin);
+        if (UIControllerMenuTab.Instance != null)
+            UIControllerMenuTab.Instance.RefreshCoin(CurrencyState.Coin);
     }
 
     private void InitDiamond(long value)
@@ -1390,11 +1393,18 @@ public class GlobalData : MonoBehaviour
         _timeSpan = new System.TimeSpan(DateTime.Now.Ticks - _lastEnergyUsed);
 
         // Whole periods only. For example, 700 seconds since the last change gives floor(700 /
-        // 300) = 2 energy, and the remaining 100 seconds are not carried over.
-        Energy += Mathf.FloorToInt((float)_timeSpan.TotalSeconds / SECONDS_PER_ENERGY);
+        // 300) = 2 energy, and the last change moves 600 seconds forward so the next load does not
+        // count those periods again; the remaining 100 seconds go toward the next period.
+        int regained = Mathf.FloorToInt((float)_timeSpan.TotalSeconds / SECONDS_PER_ENERGY);
+        Energy += regained;
         // A long absence cannot overfill. For example, 3 energy plus 10 regenerated periods is
         // clamped to 5.
         if (Energy > ENERGY_REGEN_CAP) Energy = ENERGY_REGEN_CAP;
+        if (regained > 0)
+        {
+            ObscuredPrefs.SetLong("LastEnergyUsed", _lastEnergyUsed + regained * SECONDS_PER_ENERGY * TimeSpan.TicksPerSecond);
+            SaveEnergy();
+        }
     }
 
     private void LoadFreeRevive()

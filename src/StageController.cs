@@ -690,9 +690,9 @@ public class StageController : MonoBehaviour
         if (_waitingRoot.childCount == 0)
             return;
 
-        // Index-based while CheckIfDestroy may reparent or destroy children, so some may be
-        // skipped.
-        for(int i=0;i<_waitingRoot.childCount;i++)
+        // Walked from the last child, since CheckIfDestroy moves a destroyed hero out of Wait and
+        // the heroes before it keep their index.
+        for(int i=_waitingRoot.childCount-1;i>=0;i--)
         {
             _waitingRoot.GetChild(i).GetComponent<HeroController>().CheckIfDestroy();
         }

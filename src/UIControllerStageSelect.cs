@@ -131,7 +131,7 @@ public class UIControllerStageSelect : MonoBehaviour {
 	}
 
 	public void OnStartGameClick() {
-		// Endless runs skip the energy check, yet the energy spend below still runs for them.
+		// Endless runs skip the energy check and cost a daily try instead of energy.
 		if (_stageTemplate.stageType != (int)GlobalEnum.StageType.Endless && GlobalData.Instance.Energy <= 0) {
 			ShowWarningSaying ("体力不足");
 			return;
@@ -156,7 +156,8 @@ public class UIControllerStageSelect : MonoBehaviour {
 		UIFXController.Instance.PlayFXAt ("Loading", "LoadingFX", _loadingFXDummy.position);
 
 		// Energy is spent before the scene change, since LoadGame leaves this scene synchronously.
-		GlobalData.Instance.UseEnergy (1);
+		if (_stageTemplate.stageType != (int)GlobalEnum.StageType.Endless)
+			GlobalData.Instance.UseEnergy (1);
 
 		LoadGame ();
 	}

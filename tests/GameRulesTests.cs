@@ -13,9 +13,12 @@ using Xunit;
 public class GameRulesTests : IDisposable
 {
     readonly List<GameObject> _scene;
+    readonly GameObject[] _idleHeroes = GlobalData.Instance.idleHeroes;
 
     public GameRulesTests()
     {
+        // Hero prefabs as the real ones hold them, so the load gets past the lineup's heroes.
+        GlobalData.Instance.idleHeroes = _idleHeroes.Select(h => Engine.Asset(() => Hero(h.name))).ToArray();
         GlobalData.Instance.SetStageSelected(1);
         int before = Engine.Roots().Count;
         AsyncOperation load = Application.LoadLevelAdditiveAsync("Game");
@@ -30,6 +33,43 @@ public class GameRulesTests : IDisposable
         foreach (GameObject root in _scene) UnityEngine.Object.Destroy(root);
         Engine.Step();
         GlobalData.Instance.SetStageSelected(-1);
+        GlobalData.Instance.idleHeroes = _idleHeroes;
+    }
+
+    /// <summary>A hero as its prefab holds it: the model (its red flash and skill anim) first, then its skills.</summary>
+    static GameObject Hero(string name)
+    {
+        GameObject hero = new GameObject(name) { layer = (int)GlobalEnum.CritterType.Hero };
+        hero.transform.Find("Model/Mesh").gameObject.AddComponent<RedFlashController>();
+        hero.transform.Find("Model").gameObject.AddComponent<SkillAnim>();
+        foreach (string skill in new[] { "Skill", "SkillEx" }) hero.transform.Find(skill).gameObject.AddComponent<SkillController>();
+        return hero;
+    }
+
+    [Fact]
+    public void LoadingAnimFollowsThePoolsLoad()
+    {
+        Transform loading = GameObject.Find("GameUI").transform.Find("Loading");
+        Transform anim = loading.Find("LoadingAnim");
+        anim.localPosition = loading.Find("EdgeL").localPosition;
+        Engine.Step();
+        // The lineup's heroes are in the pools, so the ratio is above 0 and the anim off the left edge.
+        Assert.Equal(3, GameObject.Find("Heroes").transform.Find("Pool").childCount);
+        Assert.InRange(anim.localPosition.x, loading.Find("EdgeL").localPosition.x + 0.1f, loading.Find("EdgeR").localPosition.x);
+    }
+
+    [Fact]
+    public void WaitingHeroesWhoseTerrainIsGoneAreAllDestroyed()
+    {
+        Transform heroes = GameObject.Find("Heroes").transform;
+        Transform terrain = new GameObject("Terrain").transform;
+        for (int i = 0; i < 2; i++) StageController.Instance.LootWaitingHeroAt(terrain);
+        Assert.Equal(2, heroes.Find("Wait").childCount);
+        UnityEngine.Object.Destroy(terrain.gameObject);
+        Engine.Step();
+        StageController.Instance.DestroyAllWaitingHeroes();
+        Assert.Equal(0, heroes.Find("Wait").childCount);
+        Assert.Equal(3, heroes.Find("Pool").childCount);
     }
 
     [Fact]
@@ -188,9 +228,7 @@ public class GameRulesTests : IDisposable
     public void SwipeTurnsTheLeaderAndLeavesATurnPointForTheTeam()
     {
         // A leader hero with its skill, as the hero prefab would hold it.
-        GameObject hero = new GameObject("Hero") { layer = (int)GlobalEnum.CritterType.Hero };
-        hero.transform.Find("Model");
-        hero.transform.Find("Skill").gameObject.AddComponent<SkillController>();
+        GameObject hero = Hero("Hero");
         hero.transform.Find("Collider").gameObject.AddComponent<CritterCollider>();
         hero.AddComponent<HeroController>().SetProperty(7);
         HeroLeaderController.Instance.SetLeader(hero.transform);

@@ -106,11 +106,14 @@ public class MenuTests
     }
 
     [Fact]
-    public void EnergyRegainedOnLoadFromTheClock()
+    public void EnergyRegainedOnLoadFromTheClockIsCountedOnce()
     {
         string prefs = GameFixture.NewPrefsFile("Energy\t1", "LastEnergyUsed\t" + DateTime.Now.AddSeconds(-700).Ticks);
-        string output = GameFixture.RunPlayer(prefs, "tap UIFgRoot/Main OnMenuButtonClick", "show UIFgRoot/MenuTab/Money/Energy");
-        Assert.Contains("Energy\n  Value: 3", output);
+        for (int load = 0; load < 2; load++)
+        {
+            string output = GameFixture.RunPlayer(prefs, "tap UIFgRoot/Main OnMenuButtonClick", "show UIFgRoot/MenuTab/Money/Energy");
+            Assert.Contains("Energy\n  Value: 3", output);
+        }
     }
 
     /// <summary>A mouse drag on the UI camera's screen, from one object to another, as the player's finger would.</summary>
@@ -141,6 +144,7 @@ public class MenuTests
         Assert.Equal(0, GlobalData.Instance.GetStartHeroes()[3]);
         Assert.True(row.gameObject.activeSelf);
 
+        Assert.False(Active("UIFgRoot/Hero/NoLeaderWarning"));
         Drag(At("UIFgRoot/Hero/Start/Start(1)").transform, bg);
         Assert.Equal(7, GlobalData.Instance.GetStartHeroes()[0]);
         Assert.True(Active("UIFgRoot/Hero/NoLeaderWarning"));
@@ -194,6 +198,18 @@ public class MenuTests
     }
 
     [Fact]
+    public void LevelledHeroKeepsItsHeroBonusInItsPower()
+    {
+        // Gale (hero 7) is in the active set "Old friends"; levelled up, then loaded afresh.
+        string prefs = GameFixture.NewPrefsFile("HeroFragment6\t13");
+        string[] open = { "tap UIFgRoot/Main OnHeroButtonClick", "wait 1.2", "tap UIFgRoot/Hero/Start/Start(1)/Button" };
+        string levelled = GameFixture.RunPlayer(prefs, open.Concat(new[] { "tap UIFgRoot/HeroInfo/LevelUp", "show UIFgRoot/HeroInfo/PowerValue" }).ToArray());
+        string loaded = GameFixture.RunPlayer(prefs, open.Concat(new[] { "show UIFgRoot/HeroInfo/PowerValue" }).ToArray());
+        Assert.Contains("Hero07\t2", File.ReadAllText(prefs));
+        Assert.Equal(loaded.Split("PowerValue: ")[1], levelled.Split("PowerValue: ")[1]);
+    }
+
+    [Fact]
     public void HeroBonusActiveWhenAllRequiredHeroesAreOwned()
     {
         Tap("UIFgRoot/Main OnHeroButtonClick");
@@ -228,6 +244,7 @@ public class MenuTests
         Assert.Equal(level + 1, GlobalData.Instance.GetEmblemLevel(2));
         Assert.Equal(25 - ConfigLoader.GetEmblem(2).GetPriceValue(level + 1), GlobalData.Instance.CurrencyState.Coin);
         Assert.Equal(level + 1, PlayerPrefs.GetInt("Emblem02"));
+        Assert.Equal(GlobalData.Instance.CurrencyState.Coin.ToString(), TextAt("UIFgRoot/MenuTab/Money/Gold/Value"));
         Engine.RunFor(1.1f);
         Assert.Equal((level + 1) / 5f, emblem2.Find("ProgressBar/Fill").GetComponent<Image>().fillAmount, 3);
 
