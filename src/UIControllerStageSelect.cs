@@ -142,9 +142,12 @@ public class UIControllerStageSelect : MonoBehaviour {
 			return;
 		}
 
-		// An endless try is spent only after both checks pass, so a refused start costs nothing.
+		// An endless try, or one energy for any other stage, is spent only after both checks pass,
+		// so a refused start costs nothing, and before LoadGame leaves this scene synchronously.
 		if (_stageTemplate.stageType == (int)GlobalEnum.StageType.Endless)
 			GlobalData.Instance.UseEndlessToday ();
+		else
+			GlobalData.Instance.UseEnergy (1);
 		
 		UIController.Instance.SetStageDraggable (true);
 
@@ -154,10 +157,6 @@ public class UIControllerStageSelect : MonoBehaviour {
 		UIController.Instance.OpenPanel ("Loading");
 
 		UIFXController.Instance.PlayFXAt ("Loading", "LoadingFX", _loadingFXDummy.position);
-
-		// Energy is spent before the scene change, since LoadGame leaves this scene synchronously.
-		if (_stageTemplate.stageType != (int)GlobalEnum.StageType.Endless)
-			GlobalData.Instance.UseEnergy (1);
 
 		LoadGame ();
 	}
