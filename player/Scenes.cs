@@ -1,8 +1,9 @@
 // Scene stand-ins: the engine scenes are not part of this source, so each builder makes what the
 // unwritten scene would hold: the objects that carry the project's scripts, under the names and
 // places the scripts find each other by, list rows one per config row, and the inspector values
-// the jobs need. Prefab references are blank placeholders. Every other object comes from the
-// engine stand-in's placeholder rule.
+// the jobs need. Prefabs are blank placeholders, but for the project scripts (and their inspector
+// values) that the code reads from their instances. Every other object comes from the engine
+// stand-in's placeholder rule.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -69,7 +70,7 @@ public static class Scenes
             data.EndlessStageUnlockStage = 3;
             data.loadingPeriodLength = new[] { 1f, 1f };
             data.cashMark = "$";
-            data.idleHeroes = Enumerable.Range(1, 10).Select(i => new GameObject(string.Format("Hero{0:00}", i))).ToArray();
+            data.idleHeroes = Enumerable.Range(1, 10).Select(i => Critter(string.Format("Hero{0:00}", i), GlobalEnum.CritterType.Hero)).ToArray();
             return data.gameObject;
         });
     }
@@ -82,6 +83,39 @@ public static class Scenes
     /// <summary>A prefab whose instances the code reads a script of the project from: that script on its root.</summary>
     static T Prefab<T>(string name) where T : Component { return Engine.Asset(() => new GameObject(name).AddComponent<T>().gameObject).GetComponent<T>(); }
     static GameObject[] Prefabs(int count, string name) { return Enumerable.Range(1, count).Select(i => Prefab(name + i)).ToArray(); }
+    /// <summary>A hero, monster or boss as its prefab holds it, on its layer: the model (its skill anim, the mesh's red flash) first, then its skills.</summary>
+    static GameObject Critter(string name, GlobalEnum.CritterType layer)
+    {
+        GameObject critter = new GameObject(name) { layer = (int)layer };
+        critter.transform.Find("Model/Mesh").gameObject.AddComponent<RedFlashController>();
+        critter.transform.Find("Model").gameObject.AddComponent<SkillAnim>();
+        foreach (string skill in new[] { "Skill", "SkillEx" }) Add<SkillController>(critter.transform, skill);
+        return critter;
+    }
+    static GameObject[] Critters(int count, string name) { return Enumerable.Range(1, count).Select(i => Engine.Asset(() => Critter(name + i, GlobalEnum.CritterType.Monster))).ToArray(); }
+    /// <summary>
+    /// A stage block prefab: its gate (a sub-gate for each next-gate type), a terrain piece that
+    /// points back at it, the exit where the next block goes, a key spot and one monster spot.
+    /// </summary>
+    static GameObject Block(string name, GlobalEnum.StageType type, GlobalEnum.NextGateType nextGate)
+    {
+        return Engine.Asset(() =>
+        {
+            StageBlockController block = new GameObject(name).AddComponent<StageBlockController>();
+            block.stageType = type;
+            block.nextGateType = nextGate;
+            Transform gate = Add<GateController>(block.transform, "Entrance/Gates").transform.Find("Gate");
+            gate.gameObject.AddComponent<Gate>();
+            foreach (string sub in new[] { "Door", "Normal", "Key" }) gate.Find(sub);
+            Add<TerrainBlockController>(block.transform, "Terrain/Floor").stageBlockController = block;
+            block.transform.Find("ExitDummy").localPosition = new Vector3(0, 0, 20);
+            block.keyRefs = new[] { block.transform.Find("KeyRef") };
+            block.keyRefs[0].localPosition = new Vector3(0, 0, 10);
+            block.monsterInfo = new[] { new DataStructs.MonsterInfoStruct { aiType = GlobalEnum.MonsterAIType.Stay, waypointRefList = new[] { block.transform.Find("Waypoint") } } };
+            block.monsterInfo[0].waypointRefList[0].localPosition = new Vector3(0, 0, 12);
+            return block.gameObject;
+        });
+    }
 
     static void Game()
     {
@@ -132,22 +166,23 @@ public static class Scenes
         loader.startStagePoolRoot = blocks.Find("Start");
         loader.mainLight = new GameObject("MainLight");
         loader.stagePrefs = new StageLoader.StageScene[0];
-        loader.stageBlocks = Prefabs(3, "StageBlock");
-        loader.bossBlocks = Prefabs(1, "BossBlock");
-        loader.treasureBlocks = Prefabs(1, "TreasureBlock");
-        loader.startBlocks = Prefabs(1, "StartBlock");
+        loader.stageBlocks = new[] { Block("StageBlock1", GlobalEnum.StageType.Normal, GlobalEnum.NextGateType.Normal), Block("StageBlock2", GlobalEnum.StageType.Normal, GlobalEnum.NextGateType.Normal), Block("StageBlock3", GlobalEnum.StageType.Normal, GlobalEnum.NextGateType.Key) };
+        loader.bossBlocks = new[] { Block("BossBlock1", GlobalEnum.StageType.Boss, GlobalEnum.NextGateType.Normal) };
+        loader.treasureBlocks = new[] { Block("TreasureBlock1", GlobalEnum.StageType.Treasure, GlobalEnum.NextGateType.Normal) };
+        loader.startBlocks = new[] { Block("StartBlock1", GlobalEnum.StageType.Normal, GlobalEnum.NextGateType.Normal) };
+        loader.startBlocks[0].tag = "StartStage";
         loader.heroCommonFx = Prefabs(2, "HeroFx");
         loader.redFlashController = new RuntimeAnimatorController { name = "RedFlash" };
-        loader.monsterPrefs = Prefabs(3, "Monster");
+        loader.monsterPrefs = Critters(3, "Monster");
         loader.monsterTeamBase = Engine.Asset(() => { GameObject team = new GameObject("MonsterTeam"); team.transform.Find("Leader"); team.transform.Find("Team"); return team; });
         loader.monsterCommonFx = Prefabs(2, "MonsterFx");
-        loader.bossPrefs = Prefabs(4, "Boss");
+        loader.bossPrefs = Critters(4, "Boss");
         loader.elitePrefs = new GameObject[0];
         loader.uiRoot = ui;
         loader.collectableItemRoot = collectables.Find("Item");
         loader.collectableItemPrefs = Prefabs(ConfigLoader.GetCollectableItemAmount(), "Collectable");
         loader.coinRoot = collectables.Find("Coin");
-        loader.coinPref = Prefab("Coin");
+        loader.coinPref = Prefab<Coin>("Coin").gameObject;
         loader.keyRoot = collectables.Find("Key");
         loader.keyPref = Prefab("Key");
         loader.hpBarPref = Prefab<HpBarController>("HpBar").gameObject;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using DataStructs;
 using UnityEngine;
@@ -13,17 +14,17 @@ using Xunit;
 public class GameRulesTests : IDisposable
 {
     readonly List<GameObject> _scene;
-    readonly GameObject[] _idleHeroes = GlobalData.Instance.idleHeroes;
 
     public GameRulesTests()
     {
-        // Hero prefabs as the real ones hold them, so the load gets past the lineup's heroes.
-        GlobalData.Instance.idleHeroes = _idleHeroes.Select(h => Engine.Asset(() => Hero(h.name))).ToArray();
+        // The first game's tutorial is taken in the stage run below, so here play starts once the GUI is ready.
+        TutorialCenter.Instance.FinishTutorial((int)GlobalEnum.Tutorial.BasicMove);
         GlobalData.Instance.SetStageSelected(1);
         int before = Engine.Roots().Count;
         AsyncOperation load = Application.LoadLevelAdditiveAsync("Game");
         while (!load.isDone) Engine.Step();
-        Engine.RunFor(0.2f);
+        // The pools' load, the hand-off to the lineup and the start after the backdrop's 2.1 s.
+        Engine.RunFor(3.5f);
         _scene = Engine.Roots().Skip(before).ToList();
     }
 
@@ -33,17 +34,6 @@ public class GameRulesTests : IDisposable
         foreach (GameObject root in _scene) UnityEngine.Object.Destroy(root);
         Engine.Step();
         GlobalData.Instance.SetStageSelected(-1);
-        GlobalData.Instance.idleHeroes = _idleHeroes;
-    }
-
-    /// <summary>A hero as its prefab holds it: the model (its red flash and skill anim) first, then its skills.</summary>
-    static GameObject Hero(string name)
-    {
-        GameObject hero = new GameObject(name) { layer = (int)GlobalEnum.CritterType.Hero };
-        hero.transform.Find("Model/Mesh").gameObject.AddComponent<RedFlashController>();
-        hero.transform.Find("Model").gameObject.AddComponent<SkillAnim>();
-        foreach (string skill in new[] { "Skill", "SkillEx" }) hero.transform.Find(skill).gameObject.AddComponent<SkillController>();
-        return hero;
     }
 
     [Fact]
@@ -52,16 +42,21 @@ public class GameRulesTests : IDisposable
         Transform loading = GameObject.Find("GameUI").transform.Find("Loading");
         Transform anim = loading.Find("LoadingAnim");
         anim.localPosition = loading.Find("EdgeL").localPosition;
+        // The loader reports its ratio each frame while it is active: the pools are loaded, so the
+        // ratio is above 0 and the anim off the left edge.
+        StageLoader.Instance.gameObject.SetActive(true);
         Engine.Step();
-        // The lineup's heroes are in the pools, so the ratio is above 0 and the anim off the left edge.
-        Assert.Equal(3, GameObject.Find("Heroes").transform.Find("Pool").childCount);
+        StageLoader.Instance.gameObject.SetActive(false);
         Assert.InRange(anim.localPosition.x, loading.Find("EdgeL").localPosition.x + 0.1f, loading.Find("EdgeR").localPosition.x);
     }
 
     [Fact]
     public void WaitingHeroesWhoseTerrainIsGoneAreAllDestroyed()
     {
+        // The lineup's two followers die and go back to the pool, from where the loot takes them.
         Transform heroes = GameObject.Find("Heroes").transform;
+        for (int i = 0; i < 2; i++) HeroLeaderController.Instance.GetSecondHeroInTeam().GetComponent<HeroController>().KillSelf();
+        Engine.RunFor(0.6f);
         Transform terrain = new GameObject("Terrain").transform;
         for (int i = 0; i < 2; i++) StageController.Instance.LootWaitingHeroAt(terrain);
         Assert.Equal(2, heroes.Find("Wait").childCount);
@@ -69,7 +64,7 @@ public class GameRulesTests : IDisposable
         Engine.Step();
         StageController.Instance.DestroyAllWaitingHeroes();
         Assert.Equal(0, heroes.Find("Wait").childCount);
-        Assert.Equal(3, heroes.Find("Pool").childCount);
+        Assert.Equal(2, heroes.Find("Pool").childCount);
     }
 
     [Fact]
@@ -145,11 +140,7 @@ public class GameRulesTests : IDisposable
     public void LootRollDropsCoinsByTheStageWeights()
     {
         UnityEngine.Random.InitState(11);
-        Transform coins = GameObject.Find("CollectableController").transform.Find("Coin");
-        GameObject coin = Engine.Asset(() => new GameObject("Coin"));
-        coin.AddComponent<Coin>();
-        GameObject live = UnityEngine.Object.Instantiate(coin, coins);
-        live.SetActive(false);
+        GameObject live = GameObject.Find("CollectableController").transform.Find("Coin").GetChild(0).gameObject;
         Transform spot = new GameObject("Spot").transform;
         _scene.Add(spot.gameObject);
         int drops = 0;
@@ -227,19 +218,14 @@ public class GameRulesTests : IDisposable
     [Fact]
     public void SwipeTurnsTheLeaderAndLeavesATurnPointForTheTeam()
     {
-        // A leader hero with its skill, as the hero prefab would hold it.
-        GameObject hero = Hero("Hero");
-        hero.transform.Find("Collider").gameObject.AddComponent<CritterCollider>();
-        hero.AddComponent<HeroController>().SetProperty(7);
-        HeroLeaderController.Instance.SetLeader(hero.transform);
-        HeroLeaderController.Instance.StartGame();
+        Transform hero = HeroLeaderController.Instance.GetLeader();
         GameController.Instance.SetGaming(true);
         Assert.Equal(GlobalEnum.DirectionEnum.Up, HeroLeaderController.Instance.GetLastWaypoint().Direction);
 
         Program.Run("swipe right");
         Engine.RunFor(0.1f);
         Assert.Equal(GlobalEnum.DirectionEnum.Right, HeroLeaderController.Instance.GetLastWaypoint().Direction);
-        Assert.Equal(90f, hero.transform.GetChild(0).localEulerAngles.y, 3);
+        Assert.Equal(90f, hero.GetChild(0).localEulerAngles.y, 3);
         // Straight back is no turn.
         Program.Run("swipe left");
         Engine.RunFor(0.1f);
@@ -274,16 +260,21 @@ public class ProgressMaskTests
     }
 
     [Fact]
-    public void GameSceneLoadsFromTheStartThroughStageSelect()
+    public void AStagePlaysFromTheStartThroughTimeUpAndTheResultBackToMain()
     {
-        string output = GameFixture.RunPlayer(GameFixture.NewPrefsFile(), "tap UIFgRoot/Main OnPlayButtonClick", "tap UIFgRoot/StageSelect OnStageSelect 1",
-            "tap UIFgRoot/StageSelect OnStartGameClick", "wait 3", "show GameUI/Game", "show Heroes/Pool");
-        // The run reaches the game scene's loading screen and pools, and stops at the first hero of
-        // the lineup: the idle-hero prefab holds no "Skill" with its SkillController, so the load
-        // never hands over to the game UI.
-        Assert.Contains("Game\n  StageProgress\n    Fill\n  StageInfo\n    Stage: 0", output);
-        Assert.Contains("at HeroController.SetProperty", output);
-        Assert.Contains("at StageLoader.LoadScene", output);
-        Assert.Contains("Pool\n  Hero01\n    Collider", output);
+        string prefs = GameFixture.NewPrefsFile();
+        string output = GameFixture.RunPlayer(prefs, "tap UIFgRoot/Main OnPlayButtonClick", "tap UIFgRoot/StageSelect OnStageSelect 1",
+            "tap UIFgRoot/StageSelect OnStartGameClick", "wait 3.5", "show GameUI/Tutorial", "swipe right", "wait 1", "show GameUI/Game/TimeLeft",
+            "wait 61", "show GameUI/ReviveConfirm", "tap GameUI OnNoThanksButtonClick", "show GameUI/GameEnd", "tap GameUI OnReturnButtonClick",
+            "wait 2", "show UIFgRoot/Main/Best");
+        Assert.DoesNotContain("Exception", output);
+        // The first game's tutorial asks for a swipe right; with it the timer runs on.
+        Assert.Contains("Tutorial\n  BasicMove\n    Step1\n", output);
+        Assert.Contains("TimeLeft: 58.20s", output);
+        // At time-up the revive offer shows the price and the balance; no thanks gives the result.
+        Assert.Contains("ReviveConfirm\n  Gem\n    Value: 10\n  TotalGem\n    Value: 10", output);
+        Assert.Contains("GameEnd\n  Stage: 0\n  Best: best : 0\n  Gem\n    Value: 0", output);
+        Assert.Contains("Best\n  Value: 0", output);
+        Assert.Contains("TutorialProgress\t1", File.ReadAllText(prefs));
     }
 }

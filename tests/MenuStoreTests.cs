@@ -271,7 +271,7 @@ public class MenuStoreTests
     {
         string prefs = GameFixture.NewPrefsFile();
         string output = GameFixture.RunPlayer(prefs, "tap UIFgRoot/Main OnPlayButtonClick", "tap UIFgRoot/StageSelect OnStageSelect 1",
-            "tap UIFgRoot/StageSelect OnStartGameClick", "wait 2", "show UIFgRoot", "show GameUI/Loading");
+            "tap UIFgRoot/StageSelect OnStartGameClick", "wait 0.2", "show UIFgRoot", "show GameUI/Loading");
         Assert.Contains("Loading\n  EdgeL\n  EdgeR\n  FXDummyL", output);
         Assert.Contains("show failed: no object at UIFgRoot", output);
         string saved = File.ReadAllText(prefs);
@@ -285,7 +285,7 @@ public class MenuStoreTests
         // An endless start costs a daily try, not energy, so it goes ahead at 0 energy.
         string endlessPrefs = GameFixture.NewPrefsFile("StageCleared\t3", "Energy\t0", "LastEnergyUsed\t" + DateTime.Now.Ticks);
         string endless = GameFixture.RunPlayer(endlessPrefs, "tap UIFgRoot/Main OnPlayButtonClick", "tap UIFgRoot/StageSelect OnEndlessStageClick",
-            "tap UIFgRoot/StageSelect OnStartGameClick", "wait 2", "show GameUI/Loading");
+            "tap UIFgRoot/StageSelect OnStartGameClick", "wait 0.2", "show GameUI/Loading");
         Assert.Contains("Loading\n  EdgeL\n  EdgeR\n  FXDummyL", endless);
         string endlessSaved = File.ReadAllText(endlessPrefs);
         Assert.Contains("Energy\t0", endlessSaved);
