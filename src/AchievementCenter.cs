@@ -58,7 +58,7 @@ public class AchievementCenter : MonoBehaviour
 
   public bool IsMilestoneClaimed(int id)
   {
-    return id <= 64 && ((1L << id - 1) & this._milestoneClaimProgress) > 0L;
+    return id <= 64 && ((1L << id - 1) & this._milestoneClaimProgress) != 0L;
   }
 
   public void OnMilestoneClaim(int id)

@@ -25,6 +25,9 @@ public class Buffer
 	{
 		_timeSinceLast = 0;
 		_timeSinceStart = 0;
+		// Lasts and evokes as its skill row says, as a skill's team buffer does.
+		_duration = (float)ConfigLoader.GetSkill(id).duaration;
+		_periodInterval = (float)ConfigLoader.GetSkill(id).period;
 
 		_bufferController = controller;
 	}

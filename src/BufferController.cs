@@ -10,12 +10,12 @@ public class BufferController : MonoBehaviour
 	private Dictionary<BuffEffector, GlobalEnum.BuffEffectType> _activeEffectorList = new Dictionary<BuffEffector, GlobalEnum.BuffEffectType>();
 
 	/// <summary>
-	/// RemoveBuffer shrinks the list during this loop, so the buffer after a removed one is skipped
-	/// for that tick.
+	/// Walked from the last buffer, since RemoveBuffer shrinks the list during this loop and the
+	/// buffers before a removed one keep their index.
 	/// </summary>
 	void FixedUpdate()
 	{
-		for (int i = 0; i < _bufferList.Count; i++)
+		for (int i = _bufferList.Count - 1; i >= 0; i--)
 		{
 			_bufferList[i].OnUpdate();
 		}
@@ -23,14 +23,14 @@ public class BufferController : MonoBehaviour
 
 	private void RefreshActiveEffector()
 	{
+		// Rebuilt from the buffers still held, so a removed buffer's effectors are no longer active.
+		_activeEffectorList.Clear();
 		for (int j = 0; j < _bufferList.Count; j++) 
 		{
 			for (int i = 0; i < _bufferList[j].effectorList.Count; i++)
 			{
 				_targetEffector = _bufferList[j].effectorList[i];
 				
-				// Entries are only ever added, never removed, so an effector stays active after
-				// its buffer is removed.
 				if (!_activeEffectorList.ContainsKey(_targetEffector))
 				{
 					_activeEffectorList.Add(_targetEffector, _targetEffector.effectType);

@@ -117,7 +117,7 @@ public class Coin : MonoBehaviour {
     }
 
     private void OnTriggerEnter(Collider other) {
-        if (_isDestroying) {
+        if (_isDestroying || _isCollected) {
             return;
         }
 

@@ -519,8 +519,8 @@ public class CritterController : MonoBehaviour {
 	}
 	/// <summary>
 	/// Distance left over after reaching a waypoint carries past it. Example: move 0.5 with 0.2
-	/// left to the waypoint snaps there, turns, then recurses with 0.3. The index grows each step,
-	/// so recursion ends once the leader position is the target.
+	/// left to the waypoint snaps there, turns, then recurses with 0.3. Past the recorded
+	/// waypoints the target is the leader's position, where the move ends.
 	/// </summary>
 	protected virtual void MoveAlongTheWay(float distance) {
 		if (_waypoinIndex >= GetWaypointList().Count) {
@@ -536,6 +536,9 @@ public class CritterController : MonoBehaviour {
 			distance -= _distanceToNextWaypoint;
 			transform.position = NextWaypoint.Position;
 			SetDirection(NextWaypoint.Direction);
+			if (_waypoinIndex >= GetWaypointList().Count) {
+				return;
+			}
 			SetWaypointIndex(_waypoinIndex + 1);
 			CheckIfShow();
 			MoveAlongTheWay(distance);

@@ -191,6 +191,7 @@ public class CritterProperty
 
     private void InitAsMonster(int level)
     {
+        Level = level;
         _monsterTemplate = ConfigLoader.GetMonster(Id);
         _monsterAttrTemplate = ConfigLoader.GetMonsterAttr(level);
 

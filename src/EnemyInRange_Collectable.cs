@@ -39,6 +39,9 @@ public class EnemyInRange_Collectable : MonoBehaviour {
     }
 
     private void OnTriggerExit(Collider other) {
+        if (other.gameObject.layer != monster) {
+            return;
+        }
         // Monsters leaving the sphere before the send are dropped from the list.
         if (_targetList.Contains(other.transform.parent.gameObject)) {
             _targetList.Remove(other.transform.parent.gameObject);

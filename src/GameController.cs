@@ -180,6 +180,7 @@ public class GameController : MonoBehaviour
         SetGaming(false);
         InputListener.Instance.SetListening(true);
         GameTutorialController.Instance.MoveToNextStep();
+        StartCoroutine(WaitAndEndShowing());
     }
 
     void BasicMove_Finish()
@@ -317,7 +318,7 @@ public class GameController : MonoBehaviour
         {
             _sumWeight = _lootWeight_Nothing + _lootWeight_Coin;
             r = Random.Range(0, _sumWeight);
-            if (r >= _lootWeight_Nothing)
+            if (r >= _lootWeight_Nothing && r < _sumWeight)
             {
                 CollectableController.Instance.LootCoinAt(target, offset, GetCoinType(), isCoinDoSelfDestroy);
             }

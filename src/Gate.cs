@@ -148,12 +148,13 @@ public class Gate : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Restores every sub-gate to closed and blocking, whether or not it is active.
+	/// Restores every sub-gate to closed and blocking, whether or not it is active, and turns the
+	/// area trigger off until the gate opens again.
 	/// </summary>
 	public void ResetGate()
 	{
 		_heroesInArea.Clear ();
-		GetComponent<BoxCollider> ().enabled = true;
+		GetComponent<BoxCollider> ().enabled = false;
 		_isGateClosed = true;
 
 		// force reset all sub gates

@@ -370,9 +370,9 @@ public class HeroLeaderController : MonoBehaviour {
 
 																// A tail still heading for point 0 has not passed
 																// any turn yet. The distance it still has to reach
-																// point 0 is taken off the gap first.
+																// point 0 is added to the gap first.
 																if (_index < 0) {
-																				_gap -= GlobalMethods.GetDistanceByTheWayBetween(_targetHero.position, _waypointList[0].Position);
+																				_gap += GlobalMethods.GetDistanceByTheWayBetween(_targetHero.position, _waypointList[0].Position);
 																}
 
 																_lastPosition = _targetHero.position;
@@ -415,9 +415,8 @@ public class HeroLeaderController : MonoBehaviour {
 																}
 												} while (_gap > 0f);
 
-												// Reached only when the gap is zero or less on
-												// entry, for example when the tail's remaining
-												// distance to point 0 already exceeds critterGap.
+												// Not reached: each pass either returns or leaves
+												// a positive gap.
 												return new Waypoint();
 								}
 
@@ -930,14 +929,14 @@ public class HeroLeaderController : MonoBehaviour {
 								}
 
 				/// <summary>
-				/// Buckets the gate's yaw by quarter turns: up to 45° is Up, up to 135° is Right,
-				/// up to 225° is Down, and anything above 225° is Left.
+				/// Buckets the gate's yaw by quarter turns: up to 45° (or above 315°) is Up, up to
+				/// 135° is Right, up to 225° is Down, and up to 315° is Left.
 				/// </summary>
 				private						GlobalEnum.DirectionEnum	GetDirection(Transform target) {
 												_angle = target.eulerAngles.y;
 
-												if (_angle <= -45f) {
-																_angle += 360f;
+												if (_angle > 315f) {
+																_angle -= 360f;
 												}
 
 												if (_angle > -45f && _angle <= 45f) {

@@ -34,7 +34,9 @@ public class HeroMember : MonoBehaviour
 
 	void OnEnable()
 	{
-		// Each enable runs a single search; the object switches itself off afterwards.
+		// Each enable runs a single search; the object switches itself off afterwards. OnEnable
+		// comes before Start, so the amount is read here.
+		GetSkillPara();
 		SendTargetListToSkillController();
 	}
 
@@ -69,12 +71,13 @@ public class HeroMember : MonoBehaviour
 			return _heroList;
 
 		case GlobalEnum.HeroMemberSearchType.Random:
-			for (int i = 0; i < _amount; i++)
+			// Picks from a copy, so removing a pick stops repeats without changing the leader's
+			// list; an amount above the hero count picks every hero.
+			_heroList = new List<GameObject>(_heroList);
+			for (int i = 0; i < _amount && _heroList.Count > 0; i++)
 			{
 				_targetHero = _heroList[UnityEngine.Random.Range(0, _heroList.Count)];
 				_resultList.Add(_targetHero);
-				// Removing from the list returned by GetHeroList stops repeats but also changes
-				// that list; an amount above the hero count makes Range(0,0) index an empty list.
 				_heroList.Remove(_targetHero);
 			}
 

@@ -86,8 +86,9 @@ public class HpBarController : MonoBehaviour
 			gameObject.GetComponent<Animator> ().SetTrigger ("Show");
 			_isClosing = false;
 			gameObject.SetActive (true);
-			// Each call starts one more fade timer and none are stopped, so when a bar is shown
-			// again an earlier timer can close it sooner.
+			// A bar shown again stops its earlier fade timer, so the new display lasts its whole
+			// duration.
+			StopAllCoroutines ();
 			StartCoroutine (WaitAndStartFade ());
 		}
 

@@ -91,6 +91,7 @@ public class Key : MonoBehaviour {
     }
 
     private void OnHitGate() {
+        _isDestroying = true;
         _isFlying = false;
         _flyFx.gameObject.SetActive(false);
         StageBlockManager.Instance.TryOpenNextGateByKey();
@@ -112,6 +113,7 @@ public class Key : MonoBehaviour {
     }
 
     private void Reset() {
+        _isDestroying = false;
         _isFlying = false;
         transform.GetChild(0).gameObject.SetActive(true);
         _stayFx.gameObject.SetActive(false);

@@ -22,6 +22,7 @@ public class ScrollerTest : MonoBehaviour
         {
             print("Start");
             _isScrolling = true;
+            _isInertialScrolling = false;
             _lastPos = Input.mousePosition;
         }
         else if(Input.GetMouseButtonUp(0))

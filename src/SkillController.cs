@@ -177,7 +177,7 @@ public class SkillController : MonoBehaviour {
 		return -1;
 	}
 
-	float _angle;
+	float _angle = -1;
 	/// <summary>
 	/// A fresh angle is drawn only while _angle is negative, and it stays fixed until OnSkillFinish
 	/// sets it back to -1. The range is 0 to 2π/3.

@@ -81,6 +81,9 @@ public class TargetInRange : MonoBehaviour {
 
 	//Record target when it is out of range
 	private void OnTriggerExit(Collider other){
+		if (other.gameObject.layer != (int)_skillController.GetSearchTargetType()) {
+			return;
+		}
 		if (_targetList.ContainsKey (other.transform.parent.gameObject)) {
 			_targetList.Remove(other.transform.parent.gameObject);
 		}

@@ -47,6 +47,8 @@ public class TerrainBlockController : MonoBehaviour
 		{
 		case "SetNormal":
 			
+			// A rise or collapse still waiting to start is dropped.
+			StopAllCoroutines ();
 			_isMoving = false;
 			
 			// -5 is the resting height. The rise and collapse moves end or start there.

@@ -29,7 +29,7 @@ public class TutorialCenter : MonoBehaviour {
             print(string.Format("WARNING! Over Max Tutorial Progress : {0}", p));
             return true;
         }
-        return (_progress & (1L << p)) > 0;
+        return (_progress & (1L << p)) != 0;
     }
 
     /// <summary>

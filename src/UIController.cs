@@ -64,7 +64,7 @@ public class UIController : MonoBehaviour
         if (GameObject.Find("UISoundController") == null)
         {
             GameObject _uiSoundControllerPref =
-            Instantiate(uiSoundControllerPref, new Vector3(), new Quaternion()) as GameObject;
+            Instantiate(uiSoundControllerPref, new Vector3(), Quaternion.identity) as GameObject;
             _uiSoundControllerPref.name = "UISoundController";
         }
     }

@@ -128,6 +128,8 @@ public class UIControllerStageSelect : MonoBehaviour {
 	public void OnCloseInfoClick(bool playSfx = true) {
 		transform.Find ("StageInfo").gameObject.SetActive (false);
 		UIController.Instance.SetStageDraggable (true);
+		if (playSfx)
+			UISoundController.Instance.PlaySFX (GlobalEnum.UISFX.UIClose);
 	}
 
 	public void OnStartGameClick() {

@@ -30,10 +30,12 @@ public class UIDragListener : MonoBehaviour {
 		if (!UIController.Instance.IsHeroDraggable)
 			return;
 		
-		// Only single touches count; a second finger stops rotation but leaves _isDragging set.
+		// Only single touches count; a second finger stops rotation, and each new touch decides
+		// again whether it drags.
 		if (Input.touchCount == 1) {
 			// check raycast hit
 			if (Input.touches [0].phase == TouchPhase.Began) {
+				_isDragging = false;
 				_ray = _camera.ScreenPointToRay (Input.touches [0].position);
 				if (Physics.Raycast (_ray, out _hit)) {
 					if (_hit.collider == transform.GetComponent<BoxCollider> ()) {

@@ -269,7 +269,7 @@ public class UIHeroSelectDragListener : MonoBehaviour {
 						SetStartHero(_startHeroIndex, _targetHeroId);
 					}
 				}
-				else {
+				else if (_isOut) {
 					// Dropped over nothing, so the model goes back to the dummy it was detached
 					// from.
 					_startHeroDummyForDraggingHero.GetComponent<UIMainHeroDummy>().AttachHero(_draggingHero);

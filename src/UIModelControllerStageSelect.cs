@@ -141,24 +141,25 @@ public class UIModelControllerStageSelect : MonoBehaviour
                 _endTime = Time.time;
                 _lastPos = Input.touches[0].position;
             }
+        }
 
-            if (_isInertialScrolling)
+        // The slide goes on after the finger is lifted, in the frames with no touch.
+        if (_isInertialScrolling)
+        {
+            if (target.position.z >= lowerLimit.position.z)
             {
-                if (target.position.z >= lowerLimit.position.z)
+                if (target.position.z <= upperLimit.position.z)
                 {
-                    if (target.position.z <= upperLimit.position.z)
+                    // Inertial step fades linearly from the release speed to zero over
+                    // inertialScrollTime seconds.
+                    target.position += Vector3.Lerp(_endSpeed, Vector3.zero, (Time.time - _endTime) / inertialScrollTime);
+                    if (target.position.z < lowerLimit.position.z)
                     {
-                        // Inertial step fades linearly from the release speed to zero over
-                        // inertialScrollTime seconds.
-                        target.position += Vector3.Lerp(_endSpeed, Vector3.zero, (Time.time - _endTime) / inertialScrollTime);
-                        if (target.position.z < lowerLimit.position.z)
-                        {
-                            target.position = new Vector3(target.position.x, target.position.y, lowerLimit.position.z);
-                        }
-                        else if (target.position.z > upperLimit.position.z)
-                        {
-                            target.position = new Vector3(target.position.x, target.position.y, upperLimit.position.z);
-                        }
+                        target.position = new Vector3(target.position.x, target.position.y, lowerLimit.position.z);
+                    }
+                    else if (target.position.z > upperLimit.position.z)
+                    {
+                        target.position = new Vector3(target.position.x, target.position.y, upperLimit.position.z);
                     }
                 }
             }

@@ -68,6 +68,104 @@ public class GameRulesTests : IDisposable
     }
 
     [Fact]
+    public void FollowersKeepTheirPlaceInTheColumn()
+    {
+        HeroLeaderController team = HeroLeaderController.Instance;
+        Transform heroes = GameObject.Find("Heroes").transform;
+        float gap = GlobalData.Instance.critterGap;
+        // A follower past the turn points that is within a frame's step of the leader stops on it.
+        GameController.Instance.SetGaming(true);
+        HeroController follower = team.GetSecondHeroInTeam().GetComponent<HeroController>();
+        follower.SetWaypointIndex(team.WaypointList.Count);
+        follower.transform.position = team.transform.position - new Vector3(0, 0, 0.01f);
+        Engine.Send(follower, "LateUpdate");
+        Assert.Equal(team.transform.position, follower.transform.position);
+
+        // A joining hero lines up one gap behind a tail that has not reached the first turn point.
+        follower.KillSelf();
+        Engine.RunFor(0.6f);
+        GameController.Instance.SetGaming(false);
+        Transform tail = heroes.Find("Team").GetChild(heroes.Find("Team").childCount - 1);
+        Waypoint first = team.WaypointList[0];
+        tail.GetComponent<HeroController>().SetWaypointIndex(0);
+        tail.position = first.Position - GlobalMethods.GetDirectionVector(first.Direction) * 1f;
+        Transform joining = heroes.Find("Pool").GetChild(0);
+        team.AddWaitingHero(joining);
+        Assert.Equal(first.Position - GlobalMethods.GetDirectionVector(first.Direction) * (1f + gap), joining.position);
+    }
+
+    [Fact]
+    public void PartySkillPicksDistinctMembersUpToTheWholePartyAndLeavesThePartyList()
+    {
+        // Skill 201 searches the caster's own side for 5 targets, more than the party of 3.
+        SkillController skill = HeroLeaderController.Instance.GetLeader().Find("Skill").GetComponent<SkillController>();
+        skill.SetSkill(201);
+        List<GameObject> party = HeroLeaderController.Instance.GetHeroList();
+        int members = party.Count;
+        List<GameObject> targets = null;
+        skill.AttachSkillCastDelegate(list => targets = new List<GameObject>(list));
+        GameObject search = skill.transform.Find("TargetSearcher/Party").gameObject;
+        search.SetActive(false);
+        search.AddComponent<HeroMember>().searchType = GlobalEnum.HeroMemberSearchType.Random;
+        search.SetActive(true);
+        Assert.Equal(members, targets.Distinct().Count());
+        Assert.Equal(members, party.Count);
+        Assert.False(search.activeSelf);
+    }
+
+    [Fact]
+    public void HpBarShownAgainLastsItsWholeTimeThenFades()
+    {
+        GameObject hero = HeroLeaderController.Instance.GetLeader().gameObject;
+        GameUIController.Instance.ShowHpBarOver(hero);
+        Transform bar = GameObject.Find("GameUI").transform.Find("HpBarRoot").Cast<Transform>().Single(b => b.gameObject.activeSelf);
+        Engine.RunFor(1.5f);
+        GameUIController.Instance.ShowHpBarOver(hero);
+        Engine.RunFor(1.5f);
+        Assert.True(bar.gameObject.activeSelf);
+        Engine.RunFor(1.1f);
+        Assert.False(bar.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void GameEndClosesTheGatesAndAReviveFacesTheColumnTheGatesWay()
+    {
+        Gate next = StageBlockManager.Instance.GetNextGate().Find("Gate").GetComponent<Gate>();
+        StageBlockManager.Instance.OpenNextGate();
+        Assert.True(next.GetComponent<BoxCollider>().enabled);
+        // At the end the gates close, and a closed gate's area sends no trigger.
+        StageController.Instance.OnGameEnd(false);
+        Assert.False(next.GetComponent<BoxCollider>().enabled);
+
+        // The column comes back at the gate, heading where it faces: 350° is straight up.
+        StageController.Instance.GetLastGate().eulerAngles = new Vector3(0, 350, 0);
+        GameController.Instance.OnRevive();
+        Engine.RunFor(1.1f);
+        Assert.True(GameController.Instance.IsGaming);
+        Assert.Equal(GlobalEnum.DirectionEnum.Up, HeroLeaderController.Instance.GetLastWaypoint().Direction);
+    }
+
+    [Fact]
+    public void KeyThatHitTheGateIsNotCollectedAgainWhileItCloses()
+    {
+        // The key prefab's script, on a pooled key, as the prefab carries it.
+        Transform key = GameObject.Find("CollectableController").transform.Find("Key").GetChild(0);
+        Key script = key.gameObject.AddComponent<Key>();
+        CollectableController.Instance.GenerateKeyAt(StageBlockManager.Instance.GetCurrentStageBlock());
+        Collider gate = new GameObject("GateCollider") { layer = LayerMask.NameToLayer("Wall") }.AddComponent<BoxCollider>();
+        gate.transform.SetParent(StageBlockManager.Instance.GetNextGate());
+        Collider leader = new GameObject("Contactor") { layer = (int)GlobalEnum.GameLayer.HeroContactor }.AddComponent<BoxCollider>();
+        leader.transform.SetParent(HeroLeaderController.Instance.GetLeader());
+        Engine.Send(script, "OnTriggerEnter", leader);
+        Assert.True(key.Find("FlyFx").gameObject.activeSelf);
+        Engine.Send(script, "OnTriggerEnter", gate);
+        Engine.Send(script, "OnTriggerEnter", leader);
+        Assert.False(key.Find("FlyFx").gameObject.activeSelf);
+        Engine.RunFor(1.1f);
+        Assert.False(key.gameObject.activeSelf);
+    }
+
+    [Fact]
     public void CritterDamageHealingAndReductionWithAndWithoutTheHeroBonus()
     {
         CritterProperty plain = new CritterProperty(GlobalEnum.CritterType.Hero, 7, 1);
@@ -99,10 +197,12 @@ public class GameRulesTests : IDisposable
         armoured.ModifyCurrentHpInPercentage(-0.5f);
         Assert.Equal(armoured.MaxHp - 1, armoured.CurrentHp);
 
-        // Monsters: stats from the monster row, canAttack 0 means it attacks.
-        CritterProperty monster = new CritterProperty(GlobalEnum.CritterType.Monster, 1, 3);
+        // Monsters: stats from the monster row, canAttack 0 means it attacks; a copy keeps the level.
+        CritterProperty monster = new CritterProperty(GlobalEnum.CritterType.Monster, 1, 3) { PropertyMod = new HeroPropertyMod(0, 0, 0) };
         Assert.Equal((int)(ConfigLoader.GetMonster(1).baseHp + 2 * ConfigLoader.GetMonster(1).hpPerLevel), monster.MaxHp);
         Assert.True(monster.CanAttack);
+        Assert.Equal(3, monster.Level);
+        Assert.Equal(monster.MaxHp, new CritterProperty(monster).MaxHp);
     }
 
     [Fact]
@@ -264,7 +364,7 @@ public class ProgressMaskTests
     {
         string prefs = GameFixture.NewPrefsFile();
         string output = GameFixture.RunPlayer(prefs, "tap UIFgRoot/Main OnPlayButtonClick", "tap UIFgRoot/StageSelect OnStageSelect 1",
-            "tap UIFgRoot/StageSelect OnStartGameClick", "wait 3.5", "show GameUI/Tutorial", "swipe right", "wait 1", "show GameUI/Game/TimeLeft",
+            "tap UIFgRoot/StageSelect OnStartGameClick", "wait 4.5", "show GameUI/Tutorial", "swipe right", "wait 1", "show GameUI/Game/TimeLeft",
             "wait 61", "show GameUI/ReviveConfirm", "tap GameUI OnNoThanksButtonClick", "show GameUI/GameEnd", "tap GameUI OnReturnButtonClick",
             "wait 2", "show UIFgRoot/Main/Best");
         Assert.DoesNotContain("Exception", output);

@@ -169,6 +169,7 @@ namespace UnityEngine
             return c;
         }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
+        public void StopAllCoroutines() { foreach (Coroutine c in coroutines) c.done = true; }
 
         public static void print(object message) { Debug.Log(message); }
     }
