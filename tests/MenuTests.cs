@@ -143,6 +143,14 @@ public class MenuTests
         Drag(slot4, bg);
         Assert.Equal(0, GlobalData.Instance.GetStartHeroes()[3]);
         Assert.True(row.gameObject.activeSelf);
+        // A press on the emptied slot that ends over nothing sets no model walking back to it.
+        Animator model = UIModelController.Instance.GetHeroFromPool(1).GetChild(0).GetComponent<Animator>();
+        int triggers = model.triggers.Count;
+        Transform nowhere = new GameObject("Nowhere").transform;
+        nowhere.position = new Vector3(0, 5);
+        Drag(slot4, nowhere);
+        UnityEngine.Object.Destroy(nowhere.gameObject);
+        Assert.Equal(triggers, model.triggers.Count);
 
         Assert.False(Active("UIFgRoot/Hero/NoLeaderWarning"));
         Drag(At("UIFgRoot/Hero/Start/Start(1)").transform, bg);
