@@ -126,6 +126,11 @@ public class TargetInRangeNew : MonoBehaviour
 	/// </summary>
 	private void OnTriggerExit(Collider other)
 	{
+		if(other.gameObject.layer != (int)_skillController.GetSearchTargetType())
+		{
+			return;
+		}
+
 		if(_targetList.Contains(other.transform.parent.gameObject))
 		{
 			_targetList.Remove(other.transform.parent.gameObject);
