@@ -396,7 +396,7 @@ public class HeroLeaderController : MonoBehaviour {
 																else {
 																				hero.GetComponent<HeroController>().SetWaypointIndex(_index+1);
 
-																				return new Waypoint(_waypointList[0].Position-GlobalMethods.GetDirectionVector(_leader.GetComponent<HeroController>().Direction)*_gap, _leader.GetComponent<HeroController>().Direction);
+																				return new Waypoint(_waypointList[0].Position-GlobalMethods.GetDirectionVector(_waypointList[0].Direction)*_gap, _waypointList[0].Direction);
 																}
 
 																_distanceFromLastWaypoint = GlobalMethods.GetDistanceByTheWayBetween(_lastPosition, _lastWaypoint.Position);

@@ -81,10 +81,12 @@ public class GameRulesTests : IDisposable
         Engine.Send(follower, "LateUpdate");
         Assert.Equal(team.transform.position, follower.transform.position);
 
-        // A joining hero lines up one gap behind a tail that has not reached the first turn point.
+        // A joining hero lines up one gap behind a tail that has not reached the first turn point,
+        // on the tail's way even when the leader has turned since.
         follower.KillSelf();
         Engine.RunFor(0.6f);
         GameController.Instance.SetGaming(false);
+        team.GetLeader().GetComponent<HeroController>().SetDirection(GlobalEnum.DirectionEnum.Right);
         Transform tail = heroes.Find("Team").GetChild(heroes.Find("Team").childCount - 1);
         Waypoint first = team.WaypointList[0];
         tail.GetComponent<HeroController>().SetWaypointIndex(0);
