@@ -26,8 +26,9 @@ public class Buffer
 		_timeSinceLast = 0;
 		_timeSinceStart = 0;
 		// Lasts and evokes as its skill row says, as a skill's team buffer does.
-		_duration = (float)ConfigLoader.GetSkill(id).duaration;
-		_periodInterval = (float)ConfigLoader.GetSkill(id).period;
+		ConfigLoader.Skill skillTemplate = ConfigLoader.GetSkill(id);
+		_duration = (float)skillTemplate.duaration;
+		_periodInterval = (float)skillTemplate.period;
 
 		_bufferController = controller;
 	}
