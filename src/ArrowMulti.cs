@@ -86,7 +86,7 @@ public class ArrowMulti : MonoBehaviour
 
 	void OnTriggerEnter(Collider other)
 	{
-		// Checks the parent's layer against the hit target type; layer 29 below ends the flight
+		// Checks the parent's layer against the hit target type; a wall below ends the flight
 		// with an empty result.
 		if(other.transform.parent.gameObject.layer == (int)_skillController.GetHitTargetType()) {
 			PlayHitEffectAt(other.transform);
@@ -94,7 +94,7 @@ public class ArrowMulti : MonoBehaviour
 			_skillController.OnHitterHit(transform, _resultList);
 			Reset();
 		}
-		else if (other.gameObject.layer == 29) 
+		else if (other.gameObject.layer == (int)GlobalEnum.TerrainLayer.Wall) 
 		{
 			_skillController.OnHitterHit(transform, new List<GameObject>());
 			Reset();

@@ -105,7 +105,7 @@ public class ArrowSuccessive : MonoBehaviour
 			_skillController.OnHitterHit(transform, _resultList);
 			Reset();
 		}
-		else if (other.gameObject.layer == 29) 
+		else if (other.gameObject.layer == (int)GlobalEnum.TerrainLayer.Wall) 
 		{
 			_skillController.OnHitterHit(transform, new List<GameObject>());
 			Reset();

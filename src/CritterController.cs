@@ -25,18 +25,18 @@ public class CritterController : MonoBehaviour {
 	protected float _distanceToNextWaypoint;
 	protected Transform _target;
 	protected Transform _leader;
-	protected int _waypoinIndex;
+	protected int _waypointIndex;
 	/// <summary>
 	/// Past the end of the recorded waypoints, the leader's current position becomes the next
 	/// target, with the current heading kept.
 	/// </summary>
 	protected virtual DataStructs.Waypoint NextWaypoint {
 		get {
-			if (_waypoinIndex >= GetWaypointList().Count)
+			if (_waypointIndex >= GetWaypointList().Count)
 			{
 				return new DataStructs.Waypoint(GetLeaderPosition(), _direction);
 			}
-			else return GetWaypointList()[_waypoinIndex];
+			else return GetWaypointList()[_waypointIndex];
 		}
 	}
 
@@ -228,10 +228,10 @@ public class CritterController : MonoBehaviour {
 	}
 
 	public int GetWaypointIndex() {
-		return _waypoinIndex;
+		return _waypointIndex;
 	}
 	public void ResetWaypointIndex() {
-		_waypoinIndex = 0;
+		_waypointIndex = 0;
 	}
 	/// <summary>
 	/// A leader moves its parent (the whole team root) instead of itself; a follower moves itself
@@ -292,7 +292,7 @@ public class CritterController : MonoBehaviour {
 	}
 
 	public void SetWaypointIndex(int index) {
-		_waypoinIndex = index;
+		_waypointIndex = index;
 	}
 
 	protected virtual void CheckIfShow() {
@@ -523,7 +523,7 @@ public class CritterController : MonoBehaviour {
 	/// waypoints the target is the leader's position, where the move ends.
 	/// </summary>
 	protected virtual void MoveAlongTheWay(float distance) {
-		if (_waypoinIndex >= GetWaypointList().Count) {
+		if (_waypointIndex >= GetWaypointList().Count) {
 			_distanceToNextWaypoint = GlobalMethods.GetDistanceByTheWayBetween(transform.position, GetLeaderPosition());
 		}
 		else {
@@ -536,10 +536,10 @@ public class CritterController : MonoBehaviour {
 			distance -= _distanceToNextWaypoint;
 			transform.position = NextWaypoint.Position;
 			SetDirection(NextWaypoint.Direction);
-			if (_waypoinIndex >= GetWaypointList().Count) {
+			if (_waypointIndex >= GetWaypointList().Count) {
 				return;
 			}
-			SetWaypointIndex(_waypoinIndex + 1);
+			SetWaypointIndex(_waypointIndex + 1);
 			CheckIfShow();
 			MoveAlongTheWay(distance);
 		}
@@ -576,21 +576,21 @@ public class CritterController : MonoBehaviour {
 	}
 	/// <summary>
 	/// Only leaders gather collisions; followers are ignored. The layer of the collider's parent
-	/// decides the bucket, and layers 27 and 29 both count as obstacles.
+	/// decides the bucket, and layer 27 and the wall layer both count as obstacles.
 	/// </summary>
 	void OnColliderTriggerEnter(Collider other) {
 		if (!_isLeader) {
 			return;
 		}
 		switch (other.transform.parent.gameObject.layer) {
-			case 31 :
+			case Global.LAYER_HERO :
 				_collideListHero.Add(other.transform.parent);
 				break;
-			case 30 :
+			case Global.LAYER_CRITTER :
 				_collideListMonster.Add(other.transform.parent);
 				break;
 			case 27 :
-			case 29 :
+			case (int)GlobalEnum.TerrainLayer.Wall :
 				_collideListObstacle.Add(other.transform.parent);
 				break;
 			case 28 :

@@ -258,7 +258,7 @@ public class CritterProperty
     public float GetHpInProportion()
     {
         // MaxHp of 0 gives NaN or infinity here.
-        return (float)CurrentHp / (float)MaxHp;
+        return (float)CurrentHp / MaxHp;
     }
 
     public void LevelUp()

@@ -20,9 +20,9 @@ public class CritterSpawner : MonoBehaviour {
 		if (!GameController.Instance.IsGaming) {
 			return;
 		}
-		// Layer 30 marks a monster team, which uses its first member's speed; otherwise the hero
+		// The monster layer marks a monster team, which uses its first member's speed; otherwise the hero
 		// leader's speed is used, and nothing accrues without a leader.
-		if (gameObject.layer != 30) {
+		if (gameObject.layer != Global.LAYER_CRITTER) {
 			if (HeroLeaderController.Instance.GetLeader() == null) {
 				return;
 			}

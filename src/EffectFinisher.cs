@@ -3,7 +3,7 @@ using System.Collections;
 
 public class EffectFinisher : MonoBehaviour
 {
-	private Component[] _effects;
+	private ParticleSystem[] _effects;
 
 	public float duration;
 
@@ -23,7 +23,7 @@ public class EffectFinisher : MonoBehaviour
 		{
 			for(int i=0;i<_effects.Length;i++)
 			{
-				_temp = _effects[i].GetComponent<ParticleSystem>().duration;
+				_temp = _effects[i].duration;
 
 				if(_temp > duration)
 				{
@@ -35,10 +35,10 @@ public class EffectFinisher : MonoBehaviour
 
 	void OnEnable()
 	{
-		StartCoroutine (WaiteAndClose ());
+		StartCoroutine (WaitAndClose ());
 	}
 
-	private IEnumerator WaiteAndClose()
+	private IEnumerator WaitAndClose()
 	{
 		yield return new WaitForSeconds (duration);
 

@@ -29,10 +29,10 @@ public class HeroController : CritterController
         FindFx();
     }
 
-    public void AddRedFlashController(RuntimeAnimatorController rfController)
+    public void AddRedFlashController(RuntimeAnimatorController redFlashAnimator)
     {
         _rfController = GetRedFlashController();
-        _rfController.AddAnimator(rfController);
+        _rfController.AddAnimator(redFlashAnimator);
     }
 
     RedFlashController GetRedFlashController()

@@ -22,6 +22,6 @@ public class HeroLabelAligner : MonoBehaviour
         // The offset is in game world space before projecting.
         _tempPos = uiCamera.ScreenToWorldPoint(gameCamera.WorldToScreenPoint(target.position + _offset));
 
-        transform.position = new Vector3(_tempPos.x, _tempPos.y, _tempPos.z);
+        transform.position = _tempPos;
     }
 }

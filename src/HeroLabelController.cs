@@ -37,6 +37,6 @@ public class HeroLabelController : MonoBehaviour
 			// game camera, then back out through the UI camera.
 			_tempPos = _uiCamera.ScreenToWorldPoint (_gameCamera.WorldToScreenPoint (_target.position + _offset));
 
-			transform.position = new Vector3 (_tempPos.x, _tempPos.y, _tempPos.z);
+			transform.position = _tempPos;
 		}
 }

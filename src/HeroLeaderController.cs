@@ -775,9 +775,9 @@ public class HeroLeaderController : MonoBehaviour {
 												TeamState.SetTerrainSlow(isActive);
 
 												if (isActive) {
-																// Terrain slowing always uses buffer 15 with 90 and
+																// Terrain slowing always uses the terrain slow buffer with 90 and
 																// 0 as its values, whatever the terrain.
-																_teamBufferController.AddBuffer(15, 90f, 0f, false);
+																_teamBufferController.AddBuffer((int)GlobalEnum.TeamBufferEffectType.TerrainSlow, 90f, 0f, false);
 												}
 
 												SyncState();
@@ -847,7 +847,7 @@ public class HeroLeaderController : MonoBehaviour {
 												_go = GameObject.Instantiate(pref, new Vector3(), new Quaternion()) as GameObject;
 												_go.transform.parent = this.transform.Find("LeaderSkillRoot");
 
-												_leaderSkillController = _go.GetComponent< LeaderSkillController>();
+												_leaderSkillController = _go.GetComponent<LeaderSkillController>();
 
 												_leaderSkillController.SetSkill(id);
 								}

@@ -10,8 +10,8 @@ public class HpBarController : MonoBehaviour
 		private Transform _target;
 		private bool _isShown;
 		private Vector3 _offset;
-		private float _duaration;
-		private float _fadeDuaration;
+		private float _duration;
+		private float _fadeDuration;
 		private Camera _gameCamera;
 		private Camera _uiCamera;
 		private bool _isClosing;
@@ -26,8 +26,8 @@ public class HpBarController : MonoBehaviour
 			_greenBar = transform.Find ("BarGreen");
 
 			_offset = GameUIController.Instance.hpBarOffset;
-			_duaration = GameUIController.Instance.hpBarDuaration;
-			_fadeDuaration = GameUIController.Instance.hpBarFadeDuaration;
+			_duration = GameUIController.Instance.hpBarDuaration;
+			_fadeDuration = GameUIController.Instance.hpBarFadeDuaration;
 
 			_gameCamera = GameUIController.Instance.gameCamera;
 			_uiCamera = GameUIController.Instance.uiCamera;
@@ -54,7 +54,7 @@ public class HpBarController : MonoBehaviour
 			
 			_tempPos =_uiCamera.ScreenToWorldPoint (_gameCamera.WorldToScreenPoint (_target.position + _offset));
 			
-			transform.position = new Vector3 (_tempPos.x, _tempPos.y, _tempPos.z);
+			transform.position = _tempPos;
 		}
 		
 		public void SetTarget (GameObject target)
@@ -94,12 +94,12 @@ public class HpBarController : MonoBehaviour
 
 		IEnumerator WaitAndStartFade ()
 		{			
-			yield return new WaitForSeconds (_duaration);
+			yield return new WaitForSeconds (_duration);
 
 			gameObject.GetComponent<Animator> ().SetTrigger ("Fade");
 			_isClosing = true;
 
-			yield return new WaitForSeconds (_fadeDuaration);
+			yield return new WaitForSeconds (_fadeDuration);
 			// The extra frame lets the fade animation finish before the bar is disabled.
 			yield return null;			
 			CloseSelf ();

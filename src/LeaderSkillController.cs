@@ -38,7 +38,7 @@ public class LeaderSkillController : SkillController
 		LeaderSkillController.Instance = this;
 
 		_fxRoot = transform.Find ("FX");
-		_fxRoot.transform.gameObject.SetActive(false);
+		_fxRoot.gameObject.SetActive(false);
 
 		IsCoolDown = false;
 	}
@@ -64,7 +64,7 @@ public class LeaderSkillController : SkillController
 		GlobalData.Instance.AddLeaderSkillCastTime (1);
 	}
 	
-	public override void OnTargetGet (System.Collections.Generic.List<GameObject> targetList)
+	public override void OnTargetGet (List<GameObject> targetList)
 	{
 		_targetSearchGot = targetList;
 

@@ -49,7 +49,7 @@ public class MonsterController : CritterController
         _monsterLeaderController = controller;
 		_hasLoot = false;
         _isIndexAscending = true;
-        _isClockwise = (Random.value < 0.5f) ? true : false;
+        _isClockwise = Random.value < 0.5f;
         _timeSinceLastTurn = 0;
     }
 
@@ -57,7 +57,7 @@ public class MonsterController : CritterController
     {
         get
         {
-            return GetWaypointList()[_waypoinIndex];
+            return GetWaypointList()[_waypointIndex];
         }
     }
 
@@ -96,10 +96,10 @@ public class MonsterController : CritterController
         switch(_monsterLeaderController.WaypointListType)
         {
             case GlobalEnum.MonsterWaypointListType.Circulate:
-                if (_waypoinIndex >= GetWaypointList().Count - 1)
+                if (_waypointIndex >= GetWaypointList().Count - 1)
                 {
                     SetDirection(GetDirectionByWaypoints(
-                        GetWaypointList()[_waypoinIndex],
+                        GetWaypointList()[_waypointIndex],
                         GetWaypointList()[0]
                     ));
                     SetWaypointIndex(0);
@@ -107,51 +107,51 @@ public class MonsterController : CritterController
                 else
                 {
                     SetDirection(GetDirectionByWaypoints(
-                        GetWaypointList()[_waypoinIndex],
-                        GetWaypointList()[_waypoinIndex + 1]
+                        GetWaypointList()[_waypointIndex],
+                        GetWaypointList()[_waypointIndex + 1]
                     ));
-                    SetWaypointIndex(_waypoinIndex + 1);
+                    SetWaypointIndex(_waypointIndex + 1);
                 }
                 break;
             case GlobalEnum.MonsterWaypointListType.Backtrack:
                 if (_isIndexAscending)
                 {
-                    if (_waypoinIndex >= GetWaypointList().Count - 1)
+                    if (_waypointIndex >= GetWaypointList().Count - 1)
                     {
                         SetDirection(GetDirectionByWaypoints(
-                            GetWaypointList()[_waypoinIndex],
-                            GetWaypointList()[_waypoinIndex - 1]
+                            GetWaypointList()[_waypointIndex],
+                            GetWaypointList()[_waypointIndex - 1]
                         ));
-                        SetWaypointIndex(_waypoinIndex - 1);
+                        SetWaypointIndex(_waypointIndex - 1);
                         _isIndexAscending = false;
                     }
                     else
                     {
                         SetDirection(GetDirectionByWaypoints(
-                            GetWaypointList()[_waypoinIndex],
-                            GetWaypointList()[_waypoinIndex + 1]
+                            GetWaypointList()[_waypointIndex],
+                            GetWaypointList()[_waypointIndex + 1]
                         ));
-                        SetWaypointIndex(_waypoinIndex + 1);
+                        SetWaypointIndex(_waypointIndex + 1);
                     }
                 }
                 else
                 {
-                    if (_waypoinIndex <= 0)
+                    if (_waypointIndex <= 0)
                     {
                         SetDirection(GetDirectionByWaypoints(
-                            GetWaypointList()[_waypoinIndex],
-                            GetWaypointList()[_waypoinIndex + 1]
+                            GetWaypointList()[_waypointIndex],
+                            GetWaypointList()[_waypointIndex + 1]
                         ));
-                        SetWaypointIndex(_waypoinIndex + 1);
+                        SetWaypointIndex(_waypointIndex + 1);
                         _isIndexAscending = true;
                     }
                     else
                     {
                         SetDirection(GetDirectionByWaypoints(
-                            GetWaypointList()[_waypoinIndex],
-                            GetWaypointList()[_waypoinIndex - 1]
+                            GetWaypointList()[_waypointIndex],
+                            GetWaypointList()[_waypointIndex - 1]
                         ));
-                        SetWaypointIndex(_waypoinIndex - 1);
+                        SetWaypointIndex(_waypointIndex - 1);
                     }
                 }
                 break;
@@ -200,7 +200,7 @@ public class MonsterController : CritterController
         {
             return;
         }
-        if (_waypoinIndex > 0)
+        if (_waypointIndex > 0)
         {
             for (int i = 0; i < transform.childCount; i++)
             {
@@ -276,9 +276,9 @@ public class MonsterController : CritterController
             // drop points.
             for (int i = -2; i <= 2; i++)
             {
-                _m = -2 + Mathf.Abs(i);
-                _n = 2 - Mathf.Abs(i);
-                for (int j = _m; j <= _n; j++)
+                _zFrom = -2 + Mathf.Abs(i);
+                _zTo = 2 - Mathf.Abs(i);
+                for (int j = _zFrom; j <= _zTo; j++)
                 {
                     _monsterLeaderController.TryLootAt(_target, new Vector3(i * 10, 0, j * 10), true);
                 }
@@ -290,8 +290,8 @@ public class MonsterController : CritterController
         }
     }
 
-    int _m;
-    int _n;
+    int _zFrom;
+    int _zTo;
 
     protected Transform _originRoot;
 

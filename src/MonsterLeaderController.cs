@@ -260,7 +260,7 @@ public class MonsterLeaderController : MonoBehaviour
             gameObject.GetComponent<CritterSpawner>().enabled = false;
 			if(playSFX)
 			{
-				GameSoundController.Instance.PlayCommonSfx(0, 1f);
+				GameSoundController.Instance.PlayCommonSfx((int)GlobalEnum.GameCommonSfx.Death, 1f);
             }
 
 			if (!_isLeaderDied)
@@ -288,7 +288,7 @@ public class MonsterLeaderController : MonoBehaviour
             }
             if(playSFX)
             {
-                GameSoundController.Instance.PlayCommonSfx(0, 1f);
+                GameSoundController.Instance.PlayCommonSfx((int)GlobalEnum.GameCommonSfx.Death, 1f);
             }
         }
     }

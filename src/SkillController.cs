@@ -64,40 +64,40 @@ public class SkillController : MonoBehaviour {
 		return _hitTargetType;
 	}
 
-	SkillController.TryGetTargetDelegate _onTryGetTarget;
-	SkillController.SkillCastDelegate _onSkillCast;
-	SkillController.HitterActiveDelegate _onHitterActive;
+	TryGetTargetDelegate _onTryGetTarget;
+	SkillCastDelegate _onSkillCast;
+	HitterActiveDelegate _onHitterActive;
 	/// <summary>
 	/// Keyed by the effect transform, which is the hitter's grandparent; OnHitterHit looks up by
 	/// that key with no fallback, so an effect that reports hits needs a delegate attached first.
 	/// </summary>
-	protected Dictionary<Transform, SkillController.HitTargetDelegate> _onHitTarget = new Dictionary<Transform, SkillController.HitTargetDelegate>();
-	protected SkillController.ResetSkillDelegate _onSkillReset;
+	protected Dictionary<Transform, HitTargetDelegate> _onHitTarget = new Dictionary<Transform, HitTargetDelegate>();
+	protected ResetSkillDelegate _onSkillReset;
 	public delegate void TryGetTargetDelegate();
 	public delegate void SkillCastDelegate(List<GameObject> target);
 	public delegate void HitterActiveDelegate(List<GameObject> target);
 	public delegate void HitTargetDelegate(List<GameObject> target);
 	public delegate void ResetSkillDelegate();
-	public void AttachTryGetTargetDelegate(SkillController.TryGetTargetDelegate del) {
+	public void AttachTryGetTargetDelegate(TryGetTargetDelegate del) {
 		_onTryGetTarget += del;
 	}
-	public void AttachSkillCastDelegate(SkillController.SkillCastDelegate del) {
+	public void AttachSkillCastDelegate(SkillCastDelegate del) {
 		_onSkillCast += del;
 	}
-	public void AttachHitterActiveDelegate(SkillController.HitterActiveDelegate del) {
+	public void AttachHitterActiveDelegate(HitterActiveDelegate del) {
 		_onHitterActive += del;
 	}
 	/// <summary>
 	/// Several delegates for one effect are chained rather than replacing each other.
 	/// </summary>
-	public void AttachHitTargetDelegate(Transform effect, SkillController.HitTargetDelegate del) {
+	public void AttachHitTargetDelegate(Transform effect, HitTargetDelegate del) {
 		if (_onHitTarget.ContainsKey(effect)) {
 			_onHitTarget[effect] += del;
 		} else {
 			_onHitTarget.Add(effect, del);
 		}
 	}
-	public void AttachResetSkillDelegate(SkillController.ResetSkillDelegate del) {
+	public void AttachResetSkillDelegate(ResetSkillDelegate del) {
 		_onSkillReset += del;
 	}
 
@@ -260,10 +260,10 @@ public class SkillController : MonoBehaviour {
 		_searcher = searcher;
 		OnTargetGet(targetList);
 	}
-	public virtual List<GameObject> GetTargetListFromSearcher(List<GameObject> defaltTarget) {
+	public virtual List<GameObject> GetTargetListFromSearcher(List<GameObject> defaultTarget) {
 		// Falls back to the given list when there is no searcher or it has been switched off.
 		if (_searcher == null || !_searcher.gameObject.activeInHierarchy) {
-			return defaltTarget;
+			return defaultTarget;
 		}
 		return _searcher.GetTargetList();
 	}

@@ -168,8 +168,7 @@ public class TargetInRange : MonoBehaviour {
 		case GlobalEnum.TargetSelectType.All:
 			// Unlike the other modes this returns every target in range, ignoring both the cone
 			// filter and the amount.
-			List<GameObject> allList = new List<GameObject>(_targetList.Keys);
-			return allList;
+			return new List<GameObject>(_targetList.Keys);
 		default:
 			return GetNearestTargetList();
 		}

@@ -60,7 +60,7 @@ public class TargetInRangeNew : MonoBehaviour
 	private void Awake()
 	{
 		// Relies on the same two-level parent layout as TargetInRange to find the SkillController.
-		_skillController = gameObject.transform.parent.parent.GetComponent<SkillController>();
+		_skillController = transform.parent.parent.GetComponent<SkillController>();
 	}
 
 	/// <summary>

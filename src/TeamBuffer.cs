@@ -10,7 +10,7 @@ public class TeamBuffer
 	private TeamBufferController _teamBufferController;	//从属TBC，用于回调AddBuffer等方法
 
 	private int _id;	//技能使用—技能id；道具使用—负道具id。
-	private float _duaration;
+	private float _duration;
 	private float _timeSinceStart;
 	private float _periodInterval;
 	private float _timeSinceLast;
@@ -33,34 +33,34 @@ public class TeamBuffer
 			//使用技能
 			_skillTemplate = ConfigLoader.GetSkill(id);
 			EffectType = _skillTemplate.bufferType;
-			_duaration = (float)_skillTemplate.duaration;
+			_duration = (float)_skillTemplate.duaration;
 			_periodInterval = (float)_skillTemplate.period;
 		} 
 		else if (id < 0) {
 			//使用负道具（正数道具表示永久性变化，通过控制器设置）
 			_collectableItemTemplate = ConfigLoader.GetCollectableItem(-id);
 			EffectType = _collectableItemTemplate.bufferType;
-			_duaration = (float)_collectableItemTemplate.duaration;
+			_duration = (float)_collectableItemTemplate.duaration;
 			
 			//红包mod修正
 			if (useEmblemMod) {
 				switch (EffectType) {
-				case 1:	//持续治疗生命值
+				case (int)GlobalEnum.TeamBufferEffectType.Shield:
 					// The duration grows by the mod as a fraction: a mod of 0.5 turns 10 seconds
 					// into 15.
-					_duaration *= (1 + CollectableController.Instance.GetCollectableMod(2));
+					_duration *= (1 + CollectableController.Instance.GetCollectableMod((int)GlobalEnum.EmblemEffectType.ShieldDuarationExtend));
 					break;
-				case 2:	//攻击速度上升：（亿箭齐发，技能-加攻击速度）
-					_duaration *= (1 + CollectableController.Instance.GetCollectableMod(4));
+				case (int)GlobalEnum.TeamBufferEffectType.AttackAccel:	//攻击速度上升：（亿箭齐发，技能-加攻击速度）
+					_duration *= (1 + CollectableController.Instance.GetCollectableMod((int)GlobalEnum.EmblemEffectType.AttackAccelDuarationExtend));
 					break;
-				case 3:	//吸附拾取范围：（大吸铁，技能-磁场）
-					_duaration *= (1 + CollectableController.Instance.GetCollectableMod(3));
+				case (int)GlobalEnum.TeamBufferEffectType.Magnet:	//吸附拾取范围：（大吸铁，技能-磁场）
+					_duration *= (1 + CollectableController.Instance.GetCollectableMod((int)GlobalEnum.EmblemEffectType.MagnetDuatationExtend));
 					break;
-				case 5:	//急冻效果
-					_duaration *= (1 + CollectableController.Instance.GetCollectableMod(1));
+				case (int)GlobalEnum.TeamBufferEffectType.Frozen:	//急冻效果
+					_duration *= (1 + CollectableController.Instance.GetCollectableMod((int)GlobalEnum.EmblemEffectType.FreezeDuarationExtend));
 					break;
-				case 6:	//眩晕效果：（闪光弹，技能-麻痹）
-					_duaration *= (1 + CollectableController.Instance.GetCollectableMod(9));
+				case (int)GlobalEnum.TeamBufferEffectType.Paralysed:	//眩晕效果：（闪光弹，技能-麻痹）
+					_duration *= (1 + CollectableController.Instance.GetCollectableMod((int)GlobalEnum.EmblemEffectType.ParalyzeDuarationExtend));
 					break;
 				default:	//其它未处理类型
 					break;
@@ -75,22 +75,22 @@ public class TeamBuffer
 	/// 负道具-冰冻、麻痹、间奏。。。
 	/// </summary>
 	/// <param name="effectType"></param>
-	/// <param name="duaration"></param>
+	/// <param name="duration"></param>
 	/// <param name="teamBufferController"></param>
 	/// <param name="periodInterval"></param>
 	/// <param name="useEmblemMod"></param>
-	public TeamBuffer (int effectType, float duaration, TeamBufferController teamBufferController, float periodInterval = 0, bool useEmblemMod = false)
+	public TeamBuffer (int effectType, float duration, TeamBufferController teamBufferController, float periodInterval = 0, bool useEmblemMod = false)
 	{
 		_teamBufferController = teamBufferController;
 		_timeSinceStart = 0;
 		_timeSinceLast = 0;
 		EffectType = effectType;
-		_duaration = duaration;
+		_duration = duration;
 		_periodInterval = periodInterval;
 	}
 
 	public float TimeLeft {
-		get { return _duaration - _timeSinceStart;}
+		get { return _duration - _timeSinceStart;}
 	}
 
 	public int EffectType {get; private set;}
@@ -129,7 +129,7 @@ public class TeamBuffer
 
 	private void CheckIfEnd()
 	{
-		if (_timeSinceStart >= _duaration) {
+		if (_timeSinceStart >= _duration) {
 			OnRemove();
 		}
 	}
@@ -153,33 +153,28 @@ public class TeamBuffer
 			return;
 
 		switch(EffectType) {
-		case 1:
+		case (int)GlobalEnum.TeamBufferEffectType.Shield:
 			_teamBufferController.SetShield(false, _id);
 			break;
-		case 2:
+		case (int)GlobalEnum.TeamBufferEffectType.AttackAccel:
 			_teamBufferController.SetAttackAccel(false, _id);
 			break;
-		case 3:
+		case (int)GlobalEnum.TeamBufferEffectType.Magnet:
 			_teamBufferController.SetMagnet(false, _id);
 			break;
-		case 5:
-			//cooling
+		case (int)GlobalEnum.TeamBufferEffectType.Frozen:
 			_teamBufferController.SetFrozen(false, _id);
 			break;
-		case 6:
-			//toDizzy
+		case (int)GlobalEnum.TeamBufferEffectType.Paralysed:
 			_teamBufferController.SetParalysed(false, _id);
 			break;
-		case 10:
-			//enterShield
+		case (int)GlobalEnum.TeamBufferEffectType.Invulnerable:
 			_teamBufferController.SetInvulnerable(false, _id);
 			break;
-		case 4:
-			//toSpeedDown
+		case (int)GlobalEnum.TeamBufferEffectType.SlowDown:
 			_teamBufferController.SetSlowDown(false, _id);
 			break;
-		case 15:
-			//fileDance
+		case (int)GlobalEnum.TeamBufferEffectType.TerrainSlow:
 			_teamBufferController.SetTerrainSlow(false);
 			break;
 		default:

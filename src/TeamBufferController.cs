@@ -76,13 +76,13 @@ public class TeamBufferController : MonoBehaviour {
 	/// 负道具级别（buff添加缓存处理）
 	/// </summary>
 	/// <param name="bufferType"></param>
-	/// <param name="duaration"></param>
+	/// <param name="duration"></param>
 	/// <param name="periodInterval"></param>
 	/// <param name="useEmblemMod"></param>
-	public void AddBuffer (int bufferType, float duaration, 
+	public void AddBuffer (int bufferType, float duration, 
 	                       float periodInterval = 0, bool useEmblemMod = false)
 	{
-		TeamBuffer buffer = new TeamBuffer(bufferType, duaration, this, periodInterval, useEmblemMod);
+		TeamBuffer buffer = new TeamBuffer(bufferType, duration, this, periodInterval, useEmblemMod);
 		if (_teamBufferDic.ContainsKey(buffer.EffectType)) {
 			if (_teamBufferDic[buffer.EffectType].TimeLeft <= buffer.TimeLeft) {
 				_teamBufferDic[buffer.EffectType] = buffer;
