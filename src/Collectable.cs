@@ -138,7 +138,7 @@ public class Collectable : MonoBehaviour {
             return;
         }
 
-        if (other.gameObject.layer == 31) {
+        if (other.gameObject.layer == (int)GlobalEnum.GameLayer.HeroContactor) {
             if (other.transform.parent == HeroLeaderController.Instance.GetLeader()) {
                 OnCollected();
             }

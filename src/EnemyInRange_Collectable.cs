@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// Gathers monsters inside a sphere for a few frames, then hands them to the Collectable.
 /// </summary>
 public class EnemyInRange_Collectable : MonoBehaviour {
-    private const int monster = 30;
+    private const int monster = Global.LAYER_CRITTER;
 
     private Collectable _thisCollectable;
 

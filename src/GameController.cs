@@ -296,7 +296,7 @@ public class GameController : MonoBehaviour
 	}
 
     int _sumWeight;
-    int r;
+    int _roll;
     public void GetLootAt(Transform target, Vector3 offset, bool isCoin, bool hasLootHero = false, 
 		bool hasLootItem = false, bool mustLoot = false, bool isCoinDoSelfDestroy = true)
     {
@@ -312,13 +312,13 @@ public class GameController : MonoBehaviour
 		{
 			_lootWeight_Hero = 0;
 		}
-        // Coin roll: r lies in [0, nothing+coin), so a coin drops with chance coin/(nothing+coin).
+        // Coin roll: _roll lies in [0, nothing+coin), so a coin drops with chance coin/(nothing+coin).
         // If the sum is 0, Range(0,0) returns 0 and nothing drops.
         if (isCoin)
         {
             _sumWeight = _lootWeight_Nothing + _lootWeight_Coin;
-            r = Random.Range(0, _sumWeight);
-            if (r >= _lootWeight_Nothing && r < _sumWeight)
+            _roll = Random.Range(0, _sumWeight);
+            if (_roll >= _lootWeight_Nothing && _roll < _sumWeight)
             {
                 CollectableController.Instance.LootCoinAt(target, offset, GetCoinType(), isCoinDoSelfDestroy);
             }
@@ -331,24 +331,24 @@ public class GameController : MonoBehaviour
             }
             // Categories already looted add no weight, so the others split the roll.
             _sumWeight = _lootWeight_Nothing + (hasLootHero ? 0 : _lootWeight_Hero) + (hasLootItem ? 0 : _lootWeight_Item);
-            r = Random.Range(0, _sumWeight);
-            if (r < _lootWeight_Nothing)
+            _roll = Random.Range(0, _sumWeight);
+            if (_roll < _lootWeight_Nothing)
             {
                 return;
             }
-            r -= _lootWeight_Nothing;
+            _roll -= _lootWeight_Nothing;
             if (!hasLootHero)
             {
-                if (r < _lootWeight_Hero)
+                if (_roll < _lootWeight_Hero)
                 {
                     StageController.Instance.LootWaitingHeroAt(target);
                     return;
                 }
-                r -= _lootWeight_Hero;
+                _roll -= _lootWeight_Hero;
             }
             if (!hasLootItem)
             {
-                if (r < _lootWeight_Item)
+                if (_roll < _lootWeight_Item)
                 {
                     CollectableController.Instance.LootItemAt(target);
                     return;
@@ -366,22 +366,22 @@ public class GameController : MonoBehaviour
     GlobalEnum.CoinType GetCoinType()
     {
         _sumWeight = _greenLootWeight + (StageController.Instance.GetSubStage() > 20 ? _blueLootWeight : 0) + (StageController.Instance.GetSubStage() > 50 ? _redLootWeight : 0);
-        r = Random.Range(0, _sumWeight);
-        if (r < _greenLootWeight)
+        _roll = Random.Range(0, _sumWeight);
+        if (_roll < _greenLootWeight)
         {
             return GlobalEnum.CoinType.GreenGem;
         }
-        r -= _greenLootWeight;
-        if (r < _blueLootWeight)
+        _roll -= _greenLootWeight;
+        if (_roll < _blueLootWeight)
         {
             return GlobalEnum.CoinType.BlueGem;
         }
-        r -= _blueLootWeight;
-        if (r < _redLootWeight)
+        _roll -= _blueLootWeight;
+        if (_roll < _redLootWeight)
         {
             return GlobalEnum.CoinType.RedGem;
         }
-        r -= _redLootWeight;
+        _roll -= _redLootWeight;
         return GlobalEnum.CoinType.BlueGem;
     }
     #endregion Loot

@@ -29,11 +29,11 @@ public class GameTutorialController : MonoBehaviour {
 		_step = -1;
 	}
 
-	void SetTutorialToStep (int _step)
+	void SetTutorialToStep (int step)
 	{
 		for (int i = 0; i < _targetTutorial.childCount; i++) {
 			// A step past the last child hides every step without raising an error.
-			_targetTutorial.GetChild (i).gameObject.SetActive (i==_step);
+			_targetTutorial.GetChild (i).gameObject.SetActive (i==step);
 		}
 	}
 

@@ -226,7 +226,7 @@ public class GameUIController : MonoBehaviour
 			if (tempGo.name == "BG") {
 				tempGo.GetComponent<Animator> ().SetTrigger ("Play");
 			} else if (tempGo.name == "Loading" || tempGo.name == "UILight") {
-				tempGo.gameObject.SetActive (false);
+				tempGo.SetActive (false);
 			}
 		}
 

@@ -239,11 +239,9 @@ public class InputListener : MonoBehaviour
 
     IEnumerator WaitAndShutDownTrail(Transform trail)
     {
-        // Held in a local so the coroutine keeps its own target if the caller's reference changes.
-        Transform _target = trail;
         yield return new WaitForSeconds(0.5f);
-        if (_target != null)
-            _target.gameObject.SetActive(false);
+        if (trail != null)
+            trail.gameObject.SetActive(false);
     }
 
     public void ShutDownTrail()

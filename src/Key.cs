@@ -6,9 +6,6 @@ using System.Collections;
 /// gate, which it opens on contact.
 /// </summary>
 public class Key : MonoBehaviour {
-    private const int hero_leader = 31;
-    private const int stage_select_gate = 29;
-
     private float _flySpeed;
     private Transform _stayFx;
     private Transform _flyFx;
@@ -61,13 +58,13 @@ public class Key : MonoBehaviour {
             return;
         }
 
-        if (other.gameObject.layer == hero_leader) {
+        if (other.gameObject.layer == (int)GlobalEnum.GameLayer.HeroContactor) {
             // Only the current leader's collider counts, not other heroes.
             if (other.transform.parent == HeroLeaderController.Instance.GetLeader()) {
                 OnCollected();
             }
         }
-        else if (other.gameObject.layer == stage_select_gate) {
+        else if (other.gameObject.layer == (int)GlobalEnum.TerrainLayer.Wall) {
             // The gate collider may be a child or grandchild of the gate transform.
             if (other.transform.parent == StageBlockManager.Instance.GetNextGate() || other.transform.parent.parent == StageBlockManager.Instance.GetNextGate()) {
                 OnHitGate();

@@ -3,11 +3,11 @@ using UnityEngine;
 public class MonsterGenCollider : MonoBehaviour {
 
     /// <summary>
-    /// Layer 31 overlapping this trigger marks the current spawn position as blocked.
+    /// A hero contactor overlapping this trigger marks the current spawn position as blocked.
     /// </summary>
     void OnTriggerEnter(Collider other)
     {
-        if (other.gameObject.layer == 31)
+        if (other.gameObject.layer == (int)GlobalEnum.GameLayer.HeroContactor)
             StageController.Instance.SetGenPosValidation(false);
     }
     

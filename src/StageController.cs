@@ -130,13 +130,13 @@ public class StageController : MonoBehaviour
 
     public void AddToMonsterRoots(Transform root, int type)
     {
-        // A root may be registered under both type lists; type values other than 0 or 1 only join
+        // A root may be registered under both type lists; type values other than Walk or Stay only join
         // the all-roots list.
         if (!monsterAllRoots.Contains (root))
             monsterAllRoots.Add(root);
         switch(type)
         {
-            case 0:
+            case (int)GlobalEnum.MonsterAIType.Walk:
                 //monsters walking around
                 if (!monsterWalkRoots.Contains(root))
                 {
@@ -144,7 +144,7 @@ public class StageController : MonoBehaviour
                 }
                 break;
 
-            case 1:
+            case (int)GlobalEnum.MonsterAIType.Stay:
                 //monsters stay in some place
                 if (!monsterStayRoots.Contains(root))
                 {

@@ -150,7 +150,7 @@ public class StageLoader : MonoBehaviour
         {
             _go = Instantiate(stageBlocks[i], Vector3.zero, Quaternion.identity) as GameObject;
             _go.transform.SetParent(stagePoolRoot);
-            _go.gameObject.SetActive(false);
+            _go.SetActive(false);
         }
 
         // Each yield spreads the instantiation over a frame so the progress delegate can fire
@@ -162,7 +162,7 @@ public class StageLoader : MonoBehaviour
         {
             _go = Instantiate(bossBlocks[i], Vector3.zero, Quaternion.identity) as GameObject;
             _go.transform.SetParent(bossStagePoolRoot);
-            _go.gameObject.SetActive(false);
+            _go.SetActive(false);
         }
 
         yield return 0;
@@ -172,7 +172,7 @@ public class StageLoader : MonoBehaviour
         {
             _go = Instantiate(treasureBlocks[i], Vector3.zero, Quaternion.identity) as GameObject;
             _go.transform.SetParent(treasureStagePoolRoot);
-            _go.gameObject.SetActive(false);
+            _go.SetActive(false);
         }
 
         yield return 0;
@@ -182,7 +182,7 @@ public class StageLoader : MonoBehaviour
         {
             _go = Instantiate(startBlocks[i], Vector3.zero, Quaternion.identity) as GameObject;
             _go.transform.SetParent(startStagePoolRoot);
-            _go.gameObject.SetActive(false);
+            _go.SetActive(false);
         }
 
         //CREATE HERO BUFF CONTROLLER
@@ -299,7 +299,7 @@ public class StageLoader : MonoBehaviour
             {
                 _go = Instantiate(_targetObj, Vector3.zero, Quaternion.identity) as GameObject;
                 _go.transform.parent = collectableItemRoot;
-                _go.gameObject.SetActive(false);
+                _go.SetActive(false);
             }
         }
         
@@ -308,14 +308,14 @@ public class StageLoader : MonoBehaviour
         {
             _go = Instantiate(coinPref, Vector3.zero, Quaternion.identity) as GameObject;
             _go.transform.parent = coinRoot;
-            _go.gameObject.SetActive(false);
+            _go.SetActive(false);
         }
         //CREATE KEY
         for (int i = 0; i < 3; i++)
         {
             _go = Instantiate(keyPref, Vector3.zero, Quaternion.identity) as GameObject;
             _go.transform.SetParent(keyRoot);
-            _go.gameObject.SetActive(false);
+            _go.SetActive(false);
         }
         //-----------
         _currentProgress++;
