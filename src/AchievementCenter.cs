@@ -13,7 +13,7 @@ public class AchievementCenter : MonoBehaviour
 
   private void Awake()
   {
-    AchievementCenter.Instance = this;
+    Instance = this;
   }
 
   private void Start()
@@ -22,23 +22,23 @@ public class AchievementCenter : MonoBehaviour
 
   public int GetMilestoneReached()
   {
-    return this._milestoneReached;
+    return _milestoneReached;
   }
 
   public void InitMilestone()
   {
-    this._milestoneClaimProgress = GlobalData.Instance.GetMilestoneClaimProgress();
-    this._milestoneReached = this.CalcMilestoneReached();
-    this.CheckIfNotice();
+    _milestoneClaimProgress = GlobalData.Instance.GetMilestoneClaimProgress();
+    _milestoneReached = CalcMilestoneReached();
+    CheckIfNotice();
   }
 
   private void CheckIfNotice()
   {
-    if (this._milestoneReached <= 0)
+    if (_milestoneReached <= 0)
       return;
-    for (int index = 1; index <= this._milestoneReached; ++index)
+    for (int index = 1; index <= _milestoneReached; ++index)
     {
-      if (!this.IsMilestoneClaimed(index))
+      if (!IsMilestoneClaimed(index))
       {
         NoticeCenter.Instance.SetNoticeOn(GlobalEnum.NoticeType.Milestone);
         break;
@@ -58,27 +58,27 @@ public class AchievementCenter : MonoBehaviour
 
   public bool IsMilestoneClaimed(int id)
   {
-    return id <= 64 && ((1L << id - 1) & this._milestoneClaimProgress) != 0L;
+    return id <= 64 && ((1L << id - 1) & _milestoneClaimProgress) != 0L;
   }
 
   public void OnMilestoneClaim(int id)
   {
     if (id > 64)
       return;
-    this._milestoneClaimProgress = this._milestoneClaimProgress | 1L << id - 1;
-    GlobalData.Instance.SetMilestoneClaimProgress(this._milestoneClaimProgress);
-    this._milestoneTemplate = ConfigLoader.GetMilestone(id);
-    for (int index = 0; index < this._milestoneTemplate.rewardHeroIdList.Length; ++index)
+    _milestoneClaimProgress = _milestoneClaimProgress | 1L << id - 1;
+    GlobalData.Instance.SetMilestoneClaimProgress(_milestoneClaimProgress);
+    _milestoneTemplate = ConfigLoader.GetMilestone(id);
+    for (int index = 0; index < _milestoneTemplate.rewardHeroIdList.Length; ++index)
     {
-      GlobalData.Instance.AddHeroFromLottery(this._milestoneTemplate.rewardHeroIdList[index]);
-      if (GlobalData.Instance.GetHeroState(this._milestoneTemplate.rewardHeroIdList[index]).Level <= 0)
+      GlobalData.Instance.AddHeroFromLottery(_milestoneTemplate.rewardHeroIdList[index]);
+      if (GlobalData.Instance.GetHeroState(_milestoneTemplate.rewardHeroIdList[index]).Level <= 0)
       {
-        GlobalData.Instance.UnlockHero(this._milestoneTemplate.rewardHeroIdList[index]);
-        if (this._milestoneTemplate.rewardAmountList[index] > 1)
-          GlobalData.Instance.AddHeroFragment(this._milestoneTemplate.rewardHeroIdList[index], this._milestoneTemplate.rewardAmountList[index] - 1);
+        GlobalData.Instance.UnlockHero(_milestoneTemplate.rewardHeroIdList[index]);
+        if (_milestoneTemplate.rewardAmountList[index] > 1)
+          GlobalData.Instance.AddHeroFragment(_milestoneTemplate.rewardHeroIdList[index], _milestoneTemplate.rewardAmountList[index] - 1);
       }
       else
-        GlobalData.Instance.AddHeroFragment(this._milestoneTemplate.rewardHeroIdList[index], this._milestoneTemplate.rewardAmountList[index]);
+        GlobalData.Instance.AddHeroFragment(_milestoneTemplate.rewardHeroIdList[index], _milestoneTemplate.rewardAmountList[index]);
     }
     GlobalData.Instance.SetNewHeroSource("Milestone");
     UIController.Instance.CloseAndOpenPanel(new string[2]
@@ -91,25 +91,25 @@ public class AchievementCenter : MonoBehaviour
 
   public bool IsHeroBonusActive(int id)
   {
-    return this._isHeroBonusActive[id - 1];
+    return _isHeroBonusActive[id - 1];
   }
 
   public void RefreshHeroBonus()
   {
     GlobalData.Instance.ClearHeroPropertyMod();
-    if (this._isHeroBonusActive == null)
-      this._isHeroBonusActive = new bool[ConfigLoader.GetHeroBonusCount()];
+    if (_isHeroBonusActive == null)
+      _isHeroBonusActive = new bool[ConfigLoader.GetHeroBonusCount()];
     for (int index1 = 0; index1 < ConfigLoader.GetHeroBonusCount(); ++index1)
     {
-      this._heroBonusTemplate = ConfigLoader.GetHeroBonus(index1 + 1);
-      if (this.HasAllHeroReq(this._heroBonusTemplate.heroReqList))
+      _heroBonusTemplate = ConfigLoader.GetHeroBonus(index1 + 1);
+      if (HasAllHeroReq(_heroBonusTemplate.heroReqList))
       {
-        this._isHeroBonusActive[index1] = true;
-        for (int index2 = 0; index2 < this._heroBonusTemplate.affectecHeroList.Count; ++index2)
-          GlobalData.Instance.AddHeroPropertyMod(this._heroBonusTemplate.affectecHeroList[index2], new DataStructs.HeroPropertyMod((float) this._heroBonusTemplate.addAttack, (float) this._heroBonusTemplate.addDef, (float) this._heroBonusTemplate.addHp));
+        _isHeroBonusActive[index1] = true;
+        for (int index2 = 0; index2 < _heroBonusTemplate.affectedHeroList.Count; ++index2)
+          GlobalData.Instance.AddHeroPropertyMod(_heroBonusTemplate.affectedHeroList[index2], new DataStructs.HeroPropertyMod((float) _heroBonusTemplate.addAttack, (float) _heroBonusTemplate.addDef, (float) _heroBonusTemplate.addHp));
       }
       else
-        this._isHeroBonusActive[index1] = false;
+        _isHeroBonusActive[index1] = false;
     }
     GlobalData.Instance.RefreshHeroBattlePower();
   }

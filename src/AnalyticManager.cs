@@ -21,7 +21,7 @@ public class AnalyticManager : MonoBehaviour
     }
 
     // for monetization event
-    public void SendTransection(string productId, decimal price, string currency, string receiptData, string signature) {
+    public void SendTransaction(string productId, decimal price, string currency, string receiptData, string signature) {
         // Price is a decimal and goes through unchanged; receipt and signature are forwarded as
         // given.
         Analytics.Transaction(productId, price, currency, receiptData, signature);

@@ -7,19 +7,19 @@ public class AutoCloser : MonoBehaviour
 
   private void OnEnable()
   {
-    this._timeSinceStart = 0.0f;
+    _timeSinceStart = 0.0f;
   }
 
   private void Update()
   {
-    this._timeSinceStart += Time.deltaTime;
-    this.CheckIfClose();
+    _timeSinceStart += Time.deltaTime;
+    CheckIfClose();
   }
 
   private void CheckIfClose()
   {
-    if ((double) this.closeAfterSeconds == 0.0 || (double) this._timeSinceStart < (double) this.closeAfterSeconds)
+    if (closeAfterSeconds == 0.0f || _timeSinceStart < closeAfterSeconds)
       return;
-    this.gameObject.SetActive(false);
+    gameObject.SetActive(false);
   }
 }

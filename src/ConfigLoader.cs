@@ -348,7 +348,7 @@ public static class ConfigLoader
         public List<int> heroReqList;
         public string effectDesc;
         public string affectedHeroes;
-        public List<int> affectecHeroList;
+        public List<int> affectedHeroList;
         public double addAttack;
         public double addDef;
         public double addHp;
@@ -367,17 +367,17 @@ public static class ConfigLoader
             }
 
             _temp = Regex.Split(affectedHeroes, ";;");
-            affectecHeroList = new List<int>();
+            affectedHeroList = new List<int>();
             for (int i = 0; i < _temp.Length; i++)
             {
-                affectecHeroList.Add(int.Parse(_temp[i]));
+                affectedHeroList.Add(int.Parse(_temp[i]));
             }
         }
     }
     #endregion
 
     #region Data collection
-    private static TextAsset c; // temp variable for loading configs;
+    private static TextAsset _configAsset; // temp variable for loading configs;
     #region Hero
     private static Hero[] _heroes;
     public static HeroUpgrade[] _heroUpgrades;
@@ -474,15 +474,15 @@ public static class ConfigLoader
 
     private static T[] LoadConfig<T>(string name, bool isSingleLine = false)
     {
-        // Reads Resources/Config/<name>; a missing asset leaves c null and the next line throws.
-        c = Resources.Load("Config/" + name) as TextAsset;
+        // Reads Resources/Config/<name>; a missing asset leaves _configAsset null and the next line throws.
+        _configAsset = Resources.Load("Config/" + name) as TextAsset;
         if (isSingleLine)
         {
             // Used for files holding a single JSON object rather than an array, wrapped so all
             // tables share the array shape.
-            return new T[] { JsonMapper.ToObject<T>(c.text) };
+            return new T[] { JsonMapper.ToObject<T>(_configAsset.text) };
         }
-        return JsonMapper.ToObject<T[]>(c.text);
+        return JsonMapper.ToObject<T[]>(_configAsset.text);
     }
     #endregion
     #region Hero

@@ -206,7 +206,7 @@ public class GlobalData : MonoBehaviour
 
         if (stage <= 0) return;
 
-        if (ConfigLoader.GetStageConfig(stage, 1).stageType == 2)
+        if (ConfigLoader.GetStageConfig(stage, 1).stageType == (int)GlobalEnum.StageType.Endless)
         {
             //is endless
             _isEndless = true;
@@ -460,8 +460,6 @@ public class GlobalData : MonoBehaviour
     public int[] GetEndlessHeroes() { return _endlessHeroes; }
     public void SetEndlessHeroes(int[] heroes)
     {
-        _endlessHeroes = new int[heroes.Length];
-
         _endlessHeroes = heroes;
     }
 
@@ -585,10 +583,10 @@ public class GlobalData : MonoBehaviour
         SaveEndlessState();
     }
 
-    public int MostEnlessBossKilled { get; private set; }
+    public int MostEndlessBossKilled { get; private set; }
     public void SetMostEndlessBossKilled(int amount)
     {
-        if (amount > MostEnlessBossKilled) MostEnlessBossKilled = amount;
+        if (amount > MostEndlessBossKilled) MostEndlessBossKilled = amount;
 
         SaveEndlessState();
     }
@@ -703,9 +701,9 @@ public class GlobalData : MonoBehaviour
     /// </summary>
     public void FullRegenEnergy()
     {
-        if (Energy < 5)
+        if (Energy < ENERGY_REGEN_CAP)
         {
-            Energy = 5;
+            Energy = ENERGY_REGEN_CAP;
         }
         UIControllerMenuTab.Instance.RefreshEnergyPrice();
         SaveEnergy();
@@ -1111,7 +1109,7 @@ public class GlobalData : MonoBehaviour
     private void SaveEndlessState()
     {
         ObscuredPrefs.SetInt("BestEndlessWave", BestEndlessWave);
-        ObscuredPrefs.SetInt("MostEnlessBossKilled", MostEnlessBossKilled);
+        ObscuredPrefs.SetInt("MostEnlessBossKilled", MostEndlessBossKilled);
     }
 
     /// <summary>
@@ -1314,7 +1312,7 @@ public class GlobalData : MonoBehaviour
     private void LoadEndlessState()
     {
         BestEndlessWave = ObscuredPrefs.GetInt("BestEndlessWave", 0);
-        MostEnlessBossKilled = ObscuredPrefs.GetInt("MostEnlessBossKilled", 0);
+        MostEndlessBossKilled = ObscuredPrefs.GetInt("MostEnlessBossKilled", 0);
 
 
         // This uses the same forced stage count as a floor for the best endless wave.
@@ -1374,7 +1372,7 @@ public class GlobalData : MonoBehaviour
     /// </summary>
     private void LoadEnergy()
     {
-        Energy = ObscuredPrefs.GetInt("Energy", 5);
+        Energy = ObscuredPrefs.GetInt("Energy", ENERGY_REGEN_CAP);
 
         // At or above the cap the stored value is kept as is, so energy bought or granted beyond
         // the cap survives a reload.

@@ -14,7 +14,7 @@ public class LoadingController : MonoBehaviour
     private Vector3 _startPos;
     private Vector3 _endPos;
 
-    private AsyncOperation async = null;
+    private AsyncOperation _async = null;
 
     void Awake()
     {
@@ -34,12 +34,12 @@ public class LoadingController : MonoBehaviour
 
     IEnumerator LoadScene()
     {
-        async = Application.LoadLevelAdditiveAsync(GlobalData.Instance.SceneToLoad);
+        _async = Application.LoadLevelAdditiveAsync(GlobalData.Instance.SceneToLoad);
 
         // Resumes only once the async load has completed.
-        yield return async;
+        yield return _async;
 
-        if (async.isDone)
+        if (_async.isDone)
         {
             gameObject.SetActive(false);
         }

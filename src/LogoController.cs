@@ -37,8 +37,8 @@ public class LogoController : MonoBehaviour
         {
             // Creates the GlobalData object before any Start runs, so later code can read
             // GlobalData.Instance.
-            GameObject gameObject = Instantiate(globalDataPref, Vector3.zero, Quaternion.identity) as GameObject;
-            gameObject.name = "GlobalData";
+            GameObject globalData = Instantiate(globalDataPref, Vector3.zero, Quaternion.identity) as GameObject;
+            globalData.name = "GlobalData";
         }
     }
 

@@ -18,29 +18,29 @@ public class TutorialCenter : MonoBehaviour {
 
     #region Public Methods
     /// <summary>
-    /// p is a bit index from 0 to 63; higher values are logged and treated as finished so callers
-    /// skip them.
+    /// tutorial is a bit index from 0 to 63; higher values are logged and treated as finished so
+    /// callers skip them.
     /// </summary>
-    public bool IsTutorialFinish(int p) {
+    public bool IsTutorialFinish(int tutorial) {
         if(GlobalData.Instance.skipTutorial) {
             return true;
         }
-        if (p > 63) {
-            print(string.Format("WARNING! Over Max Tutorial Progress : {0}", p));
+        if (tutorial > 63) {
+            print(string.Format("WARNING! Over Max Tutorial Progress : {0}", tutorial));
             return true;
         }
-        return (_progress & (1L << p)) != 0;
+        return (_progress & (1L << tutorial)) != 0;
     }
 
     /// <summary>
     /// Every change is written back to GlobalData at once, so progress persists per step.
     /// </summary>
-    public void FinishTutorial(int p) {
-        if (p > 63) {
-            print(string.Format("WARNING! Can't Finish, Over Max Tutorial Progress : {0}", p));
+    public void FinishTutorial(int tutorial) {
+        if (tutorial > 63) {
+            print(string.Format("WARNING! Can't Finish, Over Max Tutorial Progress : {0}", tutorial));
             return;
         }
-        _progress |= 1L << p;
+        _progress |= 1L << tutorial;
         GlobalData.Instance.SetTutorialProgress(_progress);
     }
     #endregion

@@ -63,9 +63,9 @@ public class UIController : MonoBehaviour
         // The sound controller is created once by name, so scene reloads do not duplicate it.
         if (GameObject.Find("UISoundController") == null)
         {
-            GameObject _uiSoundControllerPref =
+            GameObject uiSoundController =
             Instantiate(uiSoundControllerPref, new Vector3(), Quaternion.identity) as GameObject;
-            _uiSoundControllerPref.name = "UISoundController";
+            uiSoundController.name = "UISoundController";
         }
     }
 

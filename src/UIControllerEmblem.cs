@@ -48,13 +48,13 @@ public class UIControllerEmblem : MonoBehaviour
         for (int i = 0; i < _panelCount; i++)
         {
             // Copied into a loop-local so each listener captures its own id, not the shared i.
-            int _theId = i + 1;
-            RefreshEmblem(_theId);
+            int id = i + 1;
+            RefreshEmblem(id);
 
             // Child (panelCount - i - 1) equals child (panelCount - id), the same panel
             // RefreshEmblem fills.
             _panelRoot.GetChild(_panelCount - i - 1).Find("Upgrade").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(
-                () => { OnUpgradeButtonClick(_theId); }
+                () => { OnUpgradeButtonClick(id); }
                 );
         }
     }

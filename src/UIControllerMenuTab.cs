@@ -119,11 +119,11 @@ public class UIControllerMenuTab : MonoBehaviour {
 
     private void CheckEnergy() {
         // Energy regenerates below 5; the countdown text replaces the number only at 0 or less.
-        _energyCountingDown = GlobalData.Instance.Energy < 5;
+        _energyCountingDown = GlobalData.Instance.Energy < GlobalData.ENERGY_REGEN_CAP;
         _showEnergyCountDown = GlobalData.Instance.Energy <= 0;
         // Time left in the current 300 s regen period since the stored last change; for example
         // 420 s elapsed gives 300 - 120 = 180 s.
-        _secondsToCountDown = 300 - (float)new TimeSpan(DateTime.Now.Ticks - GlobalData.Instance.GetLastEnergyChange()).TotalSeconds % 300;
+        _secondsToCountDown = GlobalData.SECONDS_PER_ENERGY - (float)new TimeSpan(DateTime.Now.Ticks - GlobalData.Instance.GetLastEnergyChange()).TotalSeconds % GlobalData.SECONDS_PER_ENERGY;
         // Real time since startup is the base for later countdown ticks, so game time scaling does
         // not affect it.
         _lastEnergyChange = Time.realtimeSinceStartup;
@@ -201,7 +201,7 @@ public class UIControllerMenuTab : MonoBehaviour {
     private void SetAddEnergyPanel(bool isOpen) {
         _addEnergyPanel.gameObject.SetActive(isOpen);
         if (isOpen) {
-            if (GlobalData.Instance.Energy < 5) {
+            if (GlobalData.Instance.Energy < GlobalData.ENERGY_REGEN_CAP) {
                 _addEnergyPanel.Find("Buy").gameObject.SetActive(true);
                 _addEnergyPanel.Find("Full").gameObject.SetActive(false);
 
@@ -220,14 +220,14 @@ public class UIControllerMenuTab : MonoBehaviour {
         if (! _addEnergyPanel.gameObject.activeInHierarchy) return;
 
         // Price is 10 diamonds per missing point; for example 2 energy costs (5 - 2) * 10 = 30.
-        _energyPrice.text = ((5 - GlobalData.Instance.Energy) * 10).ToString();
+        _energyPrice.text = ((GlobalData.ENERGY_REGEN_CAP - GlobalData.Instance.Energy) * GlobalData.DIAMONDS_PER_ENERGY).ToString();
     }
 
     public void OnAddEnergyConfirmClick() {
-        if (GlobalData.Instance.Energy < 5) {
+        if (GlobalData.Instance.Energy < GlobalData.ENERGY_REGEN_CAP) {
             SetAddEnergyPanel(false);
             // If ModDiamond fails, energy is left unchanged and the panel stays closed.
-            if (! GlobalData.Instance.ModDiamond(-((5 - GlobalData.Instance.Energy) * 10))) {
+            if (! GlobalData.Instance.ModDiamond(-((GlobalData.ENERGY_REGEN_CAP - GlobalData.Instance.Energy) * GlobalData.DIAMONDS_PER_ENERGY))) {
                 return;
             }
             GlobalData.Instance.FullRegenEnergy();

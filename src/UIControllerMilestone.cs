@@ -10,7 +10,7 @@ public class UIControllerMilestone : MonoBehaviour {
 
     public static UIControllerMilestone Instance {get; private set;}
 
-    private List<UIControllerMilestoneListElement> _listElemens = new List<UIControllerMilestoneListElement>();
+    private List<UIControllerMilestoneListElement> _listElements = new List<UIControllerMilestoneListElement>();
     private Transform _listRoot;
     private int _lastClaimedIndex;
     private RectTransform _scrollRectTrans;
@@ -24,7 +24,7 @@ public class UIControllerMilestone : MonoBehaviour {
         _contentAnchoredPosition = _listRoot.GetComponent<RectTransform>().anchoredPosition;
 
         for (int i = 0; i < _listRoot.childCount; i++) {
-            _listElemens.Add(_listRoot.GetChild(i).GetComponent<UIControllerMilestoneListElement>());
+            _listElements.Add(_listRoot.GetChild(i).GetComponent<UIControllerMilestoneListElement>());
         }
     }
 
@@ -34,14 +34,14 @@ public class UIControllerMilestone : MonoBehaviour {
     }
     
     private void InitPanels() {
-        for (int i = 0; i < _listElemens.Count; i++) {
-            _listElemens[i].InitPanel(i + 1);
+        for (int i = 0; i < _listElements.Count; i++) {
+            _listElements[i].InitPanel(i + 1);
         }
     }
 
     private void RefreshPanels() {
-        for (int i = 0; i < _listElemens.Count; i++) {
-            _listElemens[i].RefreshPanel(i + 1);
+        for (int i = 0; i < _listElements.Count; i++) {
+            _listElements[i].RefreshPanel(i + 1);
         }
     }
 	

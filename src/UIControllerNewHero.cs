@@ -30,7 +30,7 @@ public class UIControllerNewHero : MonoBehaviour {
 	private Transform _okButton;
 
 	/// <summary>
-	/// Not referenced in the shown code.
+	/// Not referenced.
 	/// </summary>
 	private static Dictionary<string, int> cd;
 

@@ -105,7 +105,7 @@ public class UIControllerStageSelect : MonoBehaviour {
 		transform.Find ("Map").GetComponent<ScrollRect> ().normalizedPosition = new Vector2 (0f, (float)ConfigLoader.GetStageConfig (GlobalData.Instance.GetTargetStage ()).uiNormalizedPos);
 
 		// Reads the remaining endless tries again each time the screen opens.
-		RefreshEnlessLeftTimes ();
+		RefreshEndlessLeftTimes ();
 	}
 
 	public void OnStageSelect(int stage) {
@@ -121,7 +121,7 @@ public class UIControllerStageSelect : MonoBehaviour {
 
 		_stageInfoRoot.Find ("DescTitle/Text").GetComponent<Text> ().text = _stageTemplate.name;
 		_stageInfoRoot.Find ("Desc/Text").GetComponent<Text> ().text = _stageTemplate.stageType == (int)GlobalEnum.StageType.Endless ? 
-			string.Format("最高波数纪录 ：{0}波\n最多BOSS击杀 ：{1}", GlobalData.Instance.BestEndlessWave, GlobalData.Instance.MostEnlessBossKilled) : _stageTemplate.desc;
+			string.Format("最高波数纪录 ：{0}波\n最多BOSS击杀 ：{1}", GlobalData.Instance.BestEndlessWave, GlobalData.Instance.MostEndlessBossKilled) : _stageTemplate.desc;
 		_stageInfoRoot.Find ("Preview").GetComponent<Image> ().sprite = IconCenter.Instance.GetStagePreview (_stageTemplate.preview);
 	}
 
@@ -208,7 +208,7 @@ public class UIControllerStageSelect : MonoBehaviour {
 			UISoundController.Instance.PlaySFX (GlobalEnum.UISFX.UIClose);
 	}
 
-	private void RefreshEnlessLeftTimes() {
+	private void RefreshEndlessLeftTimes() {
 		// Skipped while the endless entry is hidden, leaving _endlessToday at its last value, zero
 		// if never read.
 		if (!_endlessRoot.gameObject.activeInHierarchy)
@@ -227,7 +227,7 @@ public class UIControllerStageSelect : MonoBehaviour {
 		// minute apart.
 		if (_timeSinceLastRefresh >= 60f) {
 			_timeSinceLastRefresh -= 60f;
-			RefreshEnlessLeftTimes ();
+			RefreshEndlessLeftTimes ();
 		}
 	}
 }

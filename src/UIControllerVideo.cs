@@ -27,7 +27,7 @@ public class UIControllerVideo : MonoBehaviour {
 	private List<Transform> _heroList;
 	private List<Transform> _terrainList;
 
-	private int _r;
+	private int _randomHeroId;
 	private int _targetHeroQuality;
 
 	private List<ConfigLoader.Lottery> _lotteryList;
@@ -136,8 +136,8 @@ public class UIControllerVideo : MonoBehaviour {
 
 		// The preview hero comes from the quality of the last entry in the free pack lottery list.
 		_targetHeroQuality = ConfigLoader.GetLotteryList (ConfigLoader.GetShop (2).itemTypePara) [ConfigLoader.GetLotteryList (ConfigLoader.GetShop (2).itemTypePara).Count - 1].para;
-		_r = ConfigLoader.GetHeroesInQuality (_targetHeroQuality) [UnityEngine.Random.Range (0, ConfigLoader.GetHeroesInQuality (_targetHeroQuality).Count)];
-		_freePack.GetComponent<UIVideoModelDummy>().AttachTargetModel (_heroList[_r - 1], true);
+		_randomHeroId = ConfigLoader.GetHeroesInQuality (_targetHeroQuality) [UnityEngine.Random.Range (0, ConfigLoader.GetHeroesInQuality (_targetHeroQuality).Count)];
+		_freePack.GetComponent<UIVideoModelDummy>().AttachTargetModel (_heroList[_randomHeroId - 1], true);
 		_freePack.GetComponent<UIVideoModelDummy> ().AttachTargetTerrain (_terrainList [1]);
 	}
 

@@ -101,7 +101,7 @@ public class UIFlagController : MonoBehaviour {
 			transform.Find ("Message").gameObject.SetActive (true);
 			// E.g. cleared 20h15m30s ago leaves 3h44m30s, so 224 minutes show as "03:44" and 30
 			// seconds remain before the next tick.
-			_timeSpan = new System.TimeSpan (24, 0, 0).Subtract (_timeSpan);
+			_timeSpan = new System.TimeSpan (GlobalData.BOSS_CD_IN_HOURS, 0, 0).Subtract (_timeSpan);
 			_minutesToGo = (long)System.Math.Floor (_timeSpan.TotalMinutes);
 			_minuteCountDown = (float)(_timeSpan.TotalSeconds % 60.0);
 			_messageText.text = string.Format ("{0:00}:{1:00}后开放", _minutesToGo / 60, _minutesToGo % 60);
@@ -129,7 +129,7 @@ public class UIFlagController : MonoBehaviour {
 
 		_timeSpan = new System.TimeSpan (System.DateTime.Now.Ticks - _lastClearTime);
 
-		return _timeSpan.TotalHours < 24;
+		return _timeSpan.TotalHours < GlobalData.BOSS_CD_IN_HOURS;
 	}
 
 	public void OnFlagClick() {

@@ -159,13 +159,13 @@ public class UIHeroSelectDragListener : MonoBehaviour {
 		for (int i = 0; i < _availableHeroRoot.childCount; i++) {
 			// Copies the loop index so that each listener keeps its own value instead of sharing
 			// the loop variable.
-			int _theIndex = i;
-			_availableHeroRoot.GetChild(i).GetComponent<Button>().onClick.AddListener(delegate { OnAvailableHeroClick(_theIndex); });
+			int index = i;
+			_availableHeroRoot.GetChild(i).GetComponent<Button>().onClick.AddListener(delegate { OnAvailableHeroClick(index); });
 		}
 
 		for (int i = 0; i < _startHeroRoot.childCount; i++) {
-			int _theIndex = i;
-			_startHeroRoot.GetChild(i).Find("Button").GetComponent<Button>().onClick.AddListener(delegate { OnStartHeroClick(_theIndex); });
+			int index = i;
+			_startHeroRoot.GetChild(i).Find("Button").GetComponent<Button>().onClick.AddListener(delegate { OnStartHeroClick(index); });
 		}
 	}
 

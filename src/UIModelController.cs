@@ -12,7 +12,7 @@ public class UIModelController : MonoBehaviour
     public GameObject dragListnerPref;
 
     private GameObject _go;
-    private GameObject _dragListner;
+    private GameObject _dragListener;
     private Transform _heroPoolRoot;
     private List<string> _specialList;
     public float heroScaleOnMain;

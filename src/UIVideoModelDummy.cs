@@ -10,39 +10,39 @@ public class UIVideoModelDummy : MonoBehaviour
 
   public void AttachTargetModel(Transform target, bool isHero = false)
   {
-    this._targetModel = target;
-    if (!this._targetModel.gameObject.activeInHierarchy)
-      this._targetModel.gameObject.SetActive(true);
+    _targetModel = target;
+    if (!_targetModel.gameObject.activeInHierarchy)
+      _targetModel.gameObject.SetActive(true);
     if (!isHero)
       return;
-    this._targetModel.GetComponent<UIHeroModelController>().SetToWalk();
+    _targetModel.GetComponent<UIHeroModelController>().SetToWalk();
   }
 
   public void AttachTargetTerrain(Transform target)
   {
-    this._targetTerrain = target;
-    if (this._targetTerrain.gameObject.activeInHierarchy)
+    _targetTerrain = target;
+    if (_targetTerrain.gameObject.activeInHierarchy)
       return;
-    this._targetTerrain.gameObject.SetActive(true);
+    _targetTerrain.gameObject.SetActive(true);
   }
 
   private void Awake()
   {
-    this._uiCamera = UIFgController.Instance.transform.GetChild(0).GetComponent<Camera>();
-    this._modelCamera = UIModelController.Instance.GetVideoCamera();
-    this._modelDummy = this.transform.Find("ModelDummy");
+    _uiCamera = UIFgController.Instance.transform.GetChild(0).GetComponent<Camera>();
+    _modelCamera = UIModelController.Instance.GetVideoCamera();
+    _modelDummy = transform.Find("ModelDummy");
   }
 
   private void LateUpdate()
   {
-    if ((bool) ((Object) this._targetModel))
+    if (_targetModel != null)
     {
-      this._targetModel.transform.position = this._modelCamera.ScreenToWorldPoint(this._uiCamera.WorldToScreenPoint(this._modelDummy.position));
-      this._targetModel.transform.eulerAngles = new Vector3(0.0f, -15f, 0.0f);
+      _targetModel.position = _modelCamera.ScreenToWorldPoint(_uiCamera.WorldToScreenPoint(_modelDummy.position));
+      _targetModel.eulerAngles = new Vector3(0.0f, -15f, 0.0f);
     }
-    if (!(bool) ((Object) this._targetTerrain))
+    if (_targetTerrain == null)
       return;
-    this._targetTerrain.transform.position = this._modelCamera.ScreenToWorldPoint(this._uiCamera.WorldToScreenPoint(this._modelDummy.position)) + new Vector3(0.0f, -5f, 0.0f);
-    this._targetTerrain.transform.eulerAngles = new Vector3(0.0f, -15f, 0.0f);
+    _targetTerrain.position = _modelCamera.ScreenToWorldPoint(_uiCamera.WorldToScreenPoint(_modelDummy.position)) + new Vector3(0.0f, -5f, 0.0f);
+    _targetTerrain.eulerAngles = new Vector3(0.0f, -15f, 0.0f);
   }
 }

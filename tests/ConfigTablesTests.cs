@@ -24,7 +24,7 @@ public class ConfigTablesTests
         Assert.Equal(new[] { 3, 6 }, ConfigLoader.GetMilestone(2).rewardHeroIdList);
         Assert.Equal(new[] { 2, 1 }, ConfigLoader.GetMilestone(2).rewardAmountList);
         Assert.Equal(new[] { 1, 5, 7 }, ConfigLoader.GetHeroBonus(1).heroReqList);
-        Assert.Equal(new[] { 9, 10, 7 }, ConfigLoader.GetHeroBonus(3).affectecHeroList);
+        Assert.Equal(new[] { 9, 10, 7 }, ConfigLoader.GetHeroBonus(3).affectedHeroList);
         // Emblem arrays filled from the per-level columns; quality buckets from the hero rows.
         Assert.Equal(40, ConfigLoader.GetEmblem(2).GetPriceValue(3));
         Assert.Equal(0.0, ConfigLoader.GetEmblem(2).GetEffectValue(0));
