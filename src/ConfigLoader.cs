@@ -552,7 +552,7 @@ public static class ConfigLoader
         return _emblems.Length;
     }
     #endregion
-    #region CollecableItem
+    #region CollectableItem
     public static CollectableItem GetCollectableItem(int id)
     {
         return _collectableItems[id - 1];

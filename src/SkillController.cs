@@ -184,7 +184,7 @@ public class SkillController : MonoBehaviour {
 	/// </summary>
 	public float GetAngle() {
 		if (_angle < 0) {
-			_angle = UnityEngine.Random.value * Mathf.PI * 2 / 3;
+			_angle = Random.value * Mathf.PI * 2 / 3;
 		}
 		return _angle;
 	}

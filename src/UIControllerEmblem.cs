@@ -12,7 +12,7 @@ public class UIControllerEmblem : MonoBehaviour
     Transform _panelRoot;
     Transform _upgradeConfirmPanel;
     int _panelCount;
-    Transform _targetPenel;
+    Transform _targetPanel;
     int _emblemToUpgrade;
     ConfigLoader.Emblem _emblemTemplate;
     bool _isRefreshing = false;
@@ -61,52 +61,52 @@ public class UIControllerEmblem : MonoBehaviour
 
     void RefreshEmblem(int id)
     {
-        _targetPenel = _panelRoot.GetChild(_panelCount - id);
+        _targetPanel = _panelRoot.GetChild(_panelCount - id);
 
         // Emblem 1 has a single level and a special frame until bought; the others go up to level
         // 5.
         if (id == 1)
         {
-            _targetPenel.Find("Icon/Frame").GetComponent<UnityEngine.UI.Image>().sprite =
+            _targetPanel.Find("Icon/Frame").GetComponent<UnityEngine.UI.Image>().sprite =
                 GlobalData.Instance.GetEmblemLevel(id) >= 1 ? IconCenter.Instance.GetEmblemFrame(5) : IconCenter.Instance.emblemFrameSpecial;
         }
         else
         {
-            _targetPenel.Find("Icon/Frame").GetComponent<UnityEngine.UI.Image>().sprite =
+            _targetPanel.Find("Icon/Frame").GetComponent<UnityEngine.UI.Image>().sprite =
                 IconCenter.Instance.GetEmblemFrame(GlobalData.Instance.GetEmblemLevel(id));
         }
 
-        _targetPenel.Find("Icon/Icon").GetComponent<UnityEngine.UI.Image>().sprite =
+        _targetPanel.Find("Icon/Icon").GetComponent<UnityEngine.UI.Image>().sprite =
             IconCenter.Instance.emblemIcons[id - 1];
 
-        _targetPenel.Find("Desc/Name").GetComponent<UnityEngine.UI.Text>().text =
+        _targetPanel.Find("Desc/Name").GetComponent<UnityEngine.UI.Text>().text =
             ConfigLoader.GetEmblem(id).name;
 
         if (id == 1 || GlobalData.Instance.GetEmblemLevel(id) == 0)
         {
-            _targetPenel.Find("Desc/Desc").GetComponent<UnityEngine.UI.Text>().text =
+            _targetPanel.Find("Desc/Desc").GetComponent<UnityEngine.UI.Text>().text =
             ConfigLoader.GetEmblem(id).desc;
         }
         else
         {
-            _targetPenel.Find("Desc/Desc").GetComponent<UnityEngine.UI.Text>().text =
+            _targetPanel.Find("Desc/Desc").GetComponent<UnityEngine.UI.Text>().text =
             ConfigLoader.GetEmblem(id).desc +
             string.Format("{0:0%}", ConfigLoader.GetEmblem(id).GetEffectValue(GlobalData.Instance.GetEmblemLevel(id)));
         }
 
-        _targetPenel.Find("ProgressBar/Fill").GetComponent<UnityEngine.UI.Image>().fillAmount =
+        _targetPanel.Find("ProgressBar/Fill").GetComponent<UnityEngine.UI.Image>().fillAmount =
             (float)GlobalData.Instance.GetEmblemLevel(id) / (float)(id == 1 ? 1 : 5);
 
 
         if (GlobalData.Instance.GetEmblemLevel(id) < (id == 1 ? 1 : 5))
         {
-            _targetPenel.Find("Upgrade").gameObject.SetActive(true);
-            _targetPenel.Find("MaxLevelMark").gameObject.SetActive(false);
+            _targetPanel.Find("Upgrade").gameObject.SetActive(true);
+            _targetPanel.Find("MaxLevelMark").gameObject.SetActive(false);
         }
         else
         {
-            _targetPenel.Find("Upgrade").gameObject.SetActive(false);
-            _targetPenel.Find("MaxLevelMark").gameObject.SetActive(true);
+            _targetPanel.Find("Upgrade").gameObject.SetActive(false);
+            _targetPanel.Find("MaxLevelMark").gameObject.SetActive(true);
         }
     }
 
@@ -177,8 +177,8 @@ public class UIControllerEmblem : MonoBehaviour
 
     void PlayEmblemLevelUpFX(int id)
     {
-        _targetPenel = _panelRoot.GetChild(_panelCount - id);
-        UIFXController.Instance.PlayFXAt("Emblem", "LevelUp", _targetPenel.Find("Icon"));
+        _targetPanel = _panelRoot.GetChild(_panelCount - id);
+        UIFXController.Instance.PlayFXAt("Emblem", "LevelUp", _targetPanel.Find("Icon"));
     }
 
     IEnumerator WaitAndRefreshEmblem()
