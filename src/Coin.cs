@@ -121,7 +121,8 @@ public class Coin : MonoBehaviour {
             return;
         }
 
-        // The hero contactor layer is the hero's pickup collider; only the current leader's child can collect.
+        // The hero contactor layer is the hero's pickup collider; only the current leader's child can
+        // collect.
         if (other.gameObject.layer == (int)GlobalEnum.GameLayer.HeroContactor) {
             if (other.transform.parent == HeroLeaderController.Instance.GetLeader()) {
                 OnCollected();

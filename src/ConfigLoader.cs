@@ -474,7 +474,8 @@ public static class ConfigLoader
 
     private static T[] LoadConfig<T>(string name, bool isSingleLine = false)
     {
-        // Reads Resources/Config/<name>; a missing asset leaves _configAsset null and the next line throws.
+        // Reads Resources/Config/<name>; a missing asset leaves _configAsset null and the next line
+        // throws.
         _configAsset = Resources.Load("Config/" + name) as TextAsset;
         if (isSingleLine)
         {

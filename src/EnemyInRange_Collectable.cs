@@ -6,8 +6,6 @@ using System.Collections.Generic;
 /// Gathers monsters inside a sphere for a few frames, then hands them to the Collectable.
 /// </summary>
 public class EnemyInRange_Collectable : MonoBehaviour {
-    private const int monster = Global.LAYER_CRITTER;
-
     private Collectable _thisCollectable;
 
     private SphereCollider _collider;
@@ -28,7 +26,7 @@ public class EnemyInRange_Collectable : MonoBehaviour {
     }
 
     private void OnTriggerEnter(Collider other) {
-        if (other.gameObject.layer != monster) {
+        if (other.gameObject.layer != Global.LAYER_CRITTER) {
             return;
         }
         // Stores the collider's parent object, deduplicated since one monster may have several
@@ -39,7 +37,7 @@ public class EnemyInRange_Collectable : MonoBehaviour {
     }
 
     private void OnTriggerExit(Collider other) {
-        if (other.gameObject.layer != monster) {
+        if (other.gameObject.layer != Global.LAYER_CRITTER) {
             return;
         }
         // Monsters leaving the sphere before the send are dropped from the list.

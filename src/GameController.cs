@@ -312,7 +312,8 @@ public class GameController : MonoBehaviour
 		{
 			_lootWeight_Hero = 0;
 		}
-        // Coin roll: _roll lies in [0, nothing+coin), so a coin drops with chance coin/(nothing+coin).
+        // Coin roll: _roll lies in [0, nothing+coin), so a coin drops with chance
+        // coin/(nothing+coin).
         // If the sum is 0, Range(0,0) returns 0 and nothing drops.
         if (isCoin)
         {

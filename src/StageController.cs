@@ -130,8 +130,8 @@ public class StageController : MonoBehaviour
 
     public void AddToMonsterRoots(Transform root, int type)
     {
-        // A root may be registered under both type lists; type values other than Walk or Stay only join
-        // the all-roots list.
+        // A root may be registered under both type lists; type values other than Walk or Stay only
+        // join the all-roots list.
         if (!monsterAllRoots.Contains (root))
             monsterAllRoots.Add(root);
         switch(type)
